@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SolveTec
+{
+    public class EffectTrail : Effect
+    {
+         public void StartEffect(Transform parent, float duration)
+        {
+            GameObject effect = GetPool(parent).GetPooledObject();
+            EffectTrail trail = effect.GetComponent<EffectTrail>();
+            // The duration is written onto the pooled instance before SetActive, so it is already
+            // set when the object becomes active.
+            trail.displayDuration = duration;
+           
+            // A zero local position puts the trail at the parent's origin.
+            effect.transform.localPosition = new Vector3(0, 0);
+
+            effect.SetActive(true);
+        }
+
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class FPSDisplay : MonoBehaviour {
+    private float deltaTime = 0.0f;
+
+    void Update() {
+        // Exponential moving average with weight 0.1, which smooths out single-frame spikes.
+        deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+    }
+
+    void OnGUI() {
+        int w = Screen.width, h = Screen.height;
+
+        GUIStyle style = new GUIStyle();
+
+        // Both the height and the font are 2% of screen height, using integer division: 1080 gives
+        // 21.
+        Rect rect = new Rect(0, 0, w, h * 2 / 100);
+        style.alignment = TextAnchor.UpperLeft;
+        style.fontSize = h * 2 / 100;
+        style.normal.textColor = new Color(1f, 1f, 1f, 1f);
+
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+
+        GUI.Label(rect, text, style);
+    }
+}
