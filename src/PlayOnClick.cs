@@ -6,7 +6,7 @@ using SolveTec;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
-using Assets.Plugins.SmartLevelsMap.Scripts.LevelsMap;
+using static Assets.Plugins.SmartLevelsMap.Scripts.LevelsMap;
 using UnityEngine.UI;
 
 namespace SolveTec

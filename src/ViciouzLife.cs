@@ -15,7 +15,7 @@ namespace SolveTec
 		{
 			if(OnDamaged != null)
 			{
-				OnDamaged(this);
+				OnDamaged.Invoke(this);
 			}
 		}
 
@@ -40,7 +40,7 @@ namespace SolveTec
 
 						if (this.OnDestroyed != null)
 						{
-							this.OnDestroyed(this);
+							this.OnDestroyed.Invoke(this);
 						}
 					}
 				}
