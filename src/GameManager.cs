@@ -57,6 +57,7 @@ namespace SolveTec {
 
         static void OnGameOver() {
             PausGame();
+            DoozyUI.UIManager.ShowUiElement("Gameover Panel", "Player GUI");
         }
 
         static void OnGamePaused() {

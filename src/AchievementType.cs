@@ -1,0 +1,8 @@
+namespace SolveTec {
+    public enum AchievementType {
+        Time,
+        Adapts,
+        Size,
+        Find
+    }
+}

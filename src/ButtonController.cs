@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace SolveTec {
+    public class ButtonController : MonoBehaviour {
+        // While set, the level map ignores level selection
+        public static bool mapIsLocked;
+    }
+}

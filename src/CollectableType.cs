@@ -1,0 +1,6 @@
+namespace SolveTec {
+    public enum CollectableType {
+        Item,
+        Fragment
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolveTec {
+    /// <summary>
+    /// The states CreatureAI maps to its behaviours.
+    /// </summary>
+    public enum CreatureState {
+        Idle,
+        Seeking,
+        Fleeing
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolveTec {
+    public enum Direction {
+        Up,
+        Down,
+        Right,
+        Left
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace SolveTec {
+    /// <summary>
+    /// Marker for an inspector drawer: the limits a MinMaxRange field may be set within.
+    /// </summary>
+    public class MinMaxRangeAttribute : PropertyAttribute {
+        public float minLimit;
+        public float maxLimit;
+
+        public MinMaxRangeAttribute(float minLimit, float maxLimit) {
+            this.minLimit = minLimit;
+            this.maxLimit = maxLimit;
+        }
+    }
+}

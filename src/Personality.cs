@@ -1,0 +1,7 @@
+namespace SolveTec {
+    public enum Personality {
+        Neutral,
+        Friendly,
+        Aggressive
+    }
+}

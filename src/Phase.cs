@@ -1,0 +1,10 @@
+namespace SolveTec {
+    /// <summary>
+    /// Boss fight phases, in order.
+    /// </summary>
+    public enum Phase {
+        First,
+        Second,
+        Third
+    }
+}

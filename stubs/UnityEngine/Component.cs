@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour and ScriptableObject.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+        internal bool awoken;
+
+        public GameObject gameObject { get { return go; } }
+
+        public Transform transform { get { return go.transform; } }
+
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+
+        public bool CompareTag(string tag) { return go.tag == tag; }
+
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+
+        public Component GetComponent(Type type) { return go.GetComponent(type); }
+
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+
+        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+
+        /// <summary>Called once when the component first becomes active in the scene (engine components only).</summary>
+        internal virtual void EngineAwake() { }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+        internal bool enableSent;
+
+        public bool enabled {
+            get { return _enabled; }
+            set {
+                if (_enabled == value) return;
+                _enabled = value;
+                Host.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return _enabled && go != null && go.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool started;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
+
+        public void StopAllCoroutines() { Coroutines.StopAll(this); }
+
+        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(routine); }
+
+        /// <summary>Calls the named method after the given scaled delay.</summary>
+        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = "";
+            Serialization.InitFields(so);
+            return so;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI.Label, recorded for the host to read.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TextAnchor
+    {
+        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor = Color.black;
+    }
+
+    public class GUIStyle
+    {
+        public TextAnchor alignment;
+        public int fontSize;
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    public static class GUI
+    {
+        /// <summary>A label drawn this frame (not Unity API; for the host).</summary>
+        public class DrawnLabel
+        {
+            public Rect position;
+            public string text;
+            public GUIStyle style;
+        }
+
+        /// <summary>The labels drawn by OnGUI in the current frame.</summary>
+        public static readonly List<DrawnLabel> labels = new List<DrawnLabel>();
+
+        internal static void BeginFrame() { labels.Clear(); }
+
+        public static void Label(Rect position, string text) { Label(position, text, null); }
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            labels.Add(new DrawnLabel { position = position, text = text, style = style });
+        }
+    }
+}

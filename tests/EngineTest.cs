@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SolveTec.Tests
+{
+    /// <summary>
+    /// Base of every test: a reset engine, and one temporary persistentDataPath for the run.
+    /// </summary>
+    public abstract class EngineTest : IDisposable
+    {
+        static readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected EngineTest()
+        {
+            Directory.CreateDirectory(dataPath);
+            Host.Reset();
+            Application.persistentDataPath = dataPath;
+        }
+
+        public virtual void Dispose()
+        {
+            Host.Reset();
+        }
+
+        /// <summary>Runs frames of 1/60 s for the given span.</summary>
+        protected static void Run(float seconds)
+        {
+            Host.Run(seconds);
+        }
+    }
+}
