@@ -18,13 +18,23 @@ namespace SolveTec.Tests
         protected EngineTest()
         {
             Directory.CreateDirectory(dataPath);
-            Host.Reset();
-            Application.persistentDataPath = dataPath;
+            Reset();
+            Host.SetPersistentDataPath(dataPath);
         }
 
         public virtual void Dispose()
         {
+            Reset();
+        }
+
+        /// <summary>The engine and the plugin stand-ins' own state, as at a fresh start.</summary>
+        static void Reset()
+        {
             Host.Reset();
+            DoozyUI.UIManager.Reset();
+            ControlFreak2.CF2Input.Reset();
+            AppodealAds.Unity.Api.Appodeal.Reset();
+            Assets.Plugins.SmartLevelsMap.Scripts.LevelsMap.Reset();
         }
 
         /// <summary>Runs frames of 1/60 s for the given span.</summary>

@@ -99,9 +99,9 @@ namespace DG.Tweening {
         public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, float strength = 100,
                 int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true) {
             return To(target, duration, () => {
-                Vector3 s = target.localPosition;
+                Vector3 s = target.anchoredPosition;
                 Func<float, Vector3> shake = Shake(strength, vibrato, randomness, fadeOut);
-                return p => target.localPosition = Snap(s + shake(p), snapping);
+                return p => target.anchoredPosition = Snap(s + shake(p), snapping);
             });
         }
 
