@@ -42,7 +42,7 @@ Console.WriteLine();
 Console.WriteLine($"Score: {Find<ScoreGUI>().scoreText.text}");
 Console.WriteLine($"Time left: {Find<TimeLeftGUI>().timeText.text}");
 foreach (QuestGUI quest in Object.FindObjectsOfType<QuestGUI>(true).OrderBy(q => q.questNumber)) {
-    Console.WriteLine($"Quest {quest.questNumber}: {quest.questName.text} - {quest.todoUI.text}");
+    Console.WriteLine($"Quest {quest.questNumber}: {quest.questName.text}  {quest.todoUI.text}".TrimEnd());
 }
 Console.WriteLine($"Results panel: {results.levelName.text}");
 Console.WriteLine($"  score {results.currentScoreText.text} ({results.sumScoreText.text}), record {Row(results.recordScoreObject, results.recordScoreText)}");

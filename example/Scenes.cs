@@ -55,13 +55,13 @@ namespace SolveTec
             mapLevel.level = caveEntrance;
 
             GameObject canvas = Root("Main Menu");
-            foreach (string panel in new[] { "Stats", "Upgrades", "Settings", "Left Menu" }) {
+            foreach (string panel in new[] { "Menu", "Stats", "Upgrades", "Settings", "Left Menu" }) {
                 Panel(canvas, panel, "Main Menu");
             }
-            GameObject menu = Panel(canvas, "Menu", "Main Menu");
-            PlayOnClick play = Child(menu, "Play Button").AddComponent<PlayOnClick>();
-            play.starLabel = Text(menu, "Stars", "0");
-            play.starIcon = (RectTransform)Child(menu, "Star Icon").transform;
+            // The Play button sits outside the panels it hides, so its loading coroutine goes on.
+            PlayOnClick play = Child(canvas, "Play Button").AddComponent<PlayOnClick>();
+            play.starLabel = Text(canvas, "Stars", "0");
+            play.starIcon = (RectTransform)Child(canvas, "Star Icon").transform;
             Activate();
         }
 
@@ -248,7 +248,7 @@ namespace SolveTec
 
         public static Sprite BlankSprite()
         {
-            return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            return new Sprite();
         }
 
         public static AudioClip Clip(string name)

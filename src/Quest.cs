@@ -53,6 +53,8 @@ namespace SolveTec
                 // again or setting false raises nothing.
                 if (value == true && isCompleted != value)
                 {
+                    // Stored before the events, so their listeners see the quest completed.
+                    isCompleted = value;
                     if (OnQuestCompleted != null)
                         OnQuestCompleted(this);
                     if (OnQuestCompletedEvent != null)
