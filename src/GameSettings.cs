@@ -141,12 +141,12 @@ namespace SolveTec
         public delegate void InsufficientEvolves();
         public static event InsufficientEvolves OnInsufficientEvolves;
         /// <summary>
-        /// Only checks the balance; it never deducts, so the caller must subtract from EvolvePoints
-        /// itself. A cost equal to the balance passes.
+        /// Only checks the evolves left; it never deducts, as the spent evolves are the saved stats'
+        /// evolve prices. A cost equal to what is left passes.
         /// </summary>
         public bool ConsumeEvolves(int cost)
         {
-            if (cost > EvolvePoints)
+            if (cost > PlayerStats.GetAvailableEvolves())
             {
                 if (OnInsufficientEvolves != null)
                 {

@@ -405,7 +405,7 @@ namespace SolveTec.Tests
 
             jaw.damage = 5;
             Run(0.3f);
-            jaw.transform.position = player.transform.position - new Vector3(0.5f, 0, 0);
+            jaw.transform.position = player.transform.position; // it flies on 0.5 a step
             Run(0.05f);
             Assert.Equal(GameState.GameOver, GameManager.State);
             Assert.Equal(0f, Time.timeScale);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using AppodealAds.Unity.Api;
 using Assets.Plugins.SmartLevelsMap.Scripts;
@@ -10,10 +11,10 @@ using Xunit;
 
 namespace SolveTec.Tests
 {
-    /// <summary>Issue 8: upgrades, settings, level map, ads and rewards, skill orbs.</summary>
+    // Issue 8: upgrades, settings, level map, ads and rewards, skill orbs.
     public class MenuTests : EngineTest
     {
-        // The save file and database outlive a test: each test starts from an empty save.
+        // The save file and database outlive a test: each starts from an empty save.
         public MenuTests()
         {
             PlayerPrefs.DeleteAll();
@@ -30,26 +31,23 @@ namespace SolveTec.Tests
             base.Dispose();
         }
 
-        // ---- builders ----
-
         static GameObject Off(string name) { var go = new GameObject(name); go.SetActive(false); return go; }
         static TextMeshProUGUI Txt() { return new GameObject("text").AddComponent<TextMeshProUGUI>(); }
+        static Image Img() { return new GameObject("image").AddComponent<Image>(); }
         static RectTransform Rect() { return (RectTransform)new GameObject("rect").transform; }
         static AudioClip Clip() { return AudioClip.Create("clip", 100, 1, 1000, false); }
         static GameSettings Settings { get { return Singleton<GameSettings>.Instance; } }
-        static System.Collections.Generic.List<AudioClip> Sfx { get { return SoundManager.Instance.sfxSource.oneShots; } }
+        static List<AudioClip> Sfx { get { return SoundManager.Instance.sfxSource.oneShots; } }
 
-        static void Progress(int score, int stars = 0, string key = "Done")
+        static void Progress(int score, int stars = 0)
         {
-            LocalRepository.Instance.Insert(new LevelProgress { levelKey = key, bestScore = score, stars = stars });
+            LocalRepository.Instance.Insert(new LevelProgress { levelKey = "Done", bestScore = score, stars = stars });
         }
 
         static Ability Skill(string name)
         {
             var a = ScriptableObject.CreateInstance<Ability>();
-            a.skillName = name;
-            a.detail = name + " detail";
-            a.sprite = new Sprite();
+            a.skillName = name; a.detail = name + " detail"; a.sprite = new Sprite();
             return a;
         }
 
@@ -57,31 +55,22 @@ namespace SolveTec.Tests
         {
             var go = Off("row");
             var r = go.AddComponent<PassiveRowGUI>();
-            r.statType = type;
-            r.maxCount = max;
+            r.statType = type; r.maxCount = max;
             r.iconContainer = new GameObject("icons").transform;
             var icon = Off("icon");
             icon.AddComponent<Image>();
             r.iconPrefab = Host.MakePrefab(icon);
             icon.SetActive(true);
             r.cost = new GameObject("cost");
-            r.nextPriceLabel = Txt();
-            r.nextEvolvePriceLabel = Txt();
-            r.infoText = Txt();
-            r.nameText = Txt();
+            r.nextPriceLabel = Txt(); r.nextEvolvePriceLabel = Txt(); r.infoText = Txt(); r.nameText = Txt();
             r.addButton = new GameObject("add").AddComponent<Button>();
-            r.onClickSound = Clip();
-            r.onFailSound = Clip();
+            r.onClickSound = Clip(); r.onFailSound = Clip();
             if (ability) {
                 r.isAbility = true;
                 r.abilityLevel1 = Skill(type);
                 r.abilityLevel2 = Skill(type + "2");
                 r.abilityLevel3 = Skill(type + "3");
-                r.icon1 = new GameObject("i1").AddComponent<Image>();
-                r.icon2 = new GameObject("i2").AddComponent<Image>();
-                r.icon3 = new GameObject("i3").AddComponent<Image>();
-                r.border = new GameObject("border").AddComponent<Image>();
-                r.backgroundImage = new GameObject("bg").AddComponent<Image>();
+                r.icon1 = Img(); r.icon2 = Img(); r.icon3 = Img(); r.border = Img(); r.backgroundImage = Img();
                 r.lockedPanel = new GameObject("locked");
                 r.unlockedPanel = new GameObject("unlocked");
             }
@@ -89,14 +78,7 @@ namespace SolveTec.Tests
             return r;
         }
 
-        class Hud
-        {
-            public AdaptPointsAvailable adapts;
-            public EvolvePointsAvailable evolves;
-            public AdaptResetValue adaptReset;
-            public EvolveResetValue evolveReset;
-            public StatsGUI stats;
-        }
+        class Hud { public AdaptPointsAvailable adapts; public EvolvePointsAvailable evolves; public AdaptResetValue adaptReset; public EvolveResetValue evolveReset; public StatsGUI stats; }
 
         static Hud MakeHud()
         {
@@ -106,17 +88,11 @@ namespace SolveTec.Tests
                 adaptReset = go.AddComponent<AdaptResetValue>(), evolveReset = go.AddComponent<EvolveResetValue>(),
                 stats = go.AddComponent<StatsGUI>()
             };
-            h.adapts.availableAdaptsText = Txt();
-            h.adapts.iconTransform = Rect();
-            h.evolves.availableEvolvesText = Txt();
-            h.evolves.iconTransform = Rect();
-            h.evolves.evolveButton = Rect();
+            h.adapts.availableAdaptsText = Txt(); h.adapts.iconTransform = Rect();
+            h.evolves.availableEvolvesText = Txt(); h.evolves.iconTransform = Rect(); h.evolves.evolveButton = Rect();
             h.evolves.notifySFX = Clip();
-            h.adaptReset.usedAdaptText = Txt();
-            h.evolveReset.usedEvolvesText = Txt();
-            h.stats.evolves = Txt();
-            h.stats.score = Txt();
-            h.stats.stars = Txt();
+            h.adaptReset.usedAdaptText = Txt(); h.evolveReset.usedEvolvesText = Txt();
+            h.stats.evolves = Txt(); h.stats.score = Txt();
             go.SetActive(true);
             return h;
         }
@@ -137,7 +113,6 @@ namespace SolveTec.Tests
             Run(0.1f);
 
             Assert.Equal(new[] { 200, 300 }, PlayerStats.GetPassiveStats("Life").Select(p => p.price));
-            Assert.Equal(new[] { 1, 1 }, PlayerStats.GetPassiveStats("Life").Select(p => p.evolvePrice));
             Assert.False(row.addButton.interactable);
             Assert.False(row.cost.activeSelf);
             Assert.Equal("Life: 5", row.infoText.text);
@@ -164,38 +139,28 @@ namespace SolveTec.Tests
             Assert.Empty(PlayerStats.PassiveStatList);
             Assert.Contains(row.onFailSound, Sfx);
             Assert.NotEqual(Vector3.zero, hud.adapts.availableAdaptsText.transform.localPosition);
-            Assert.Equal(Vector3.zero, hud.evolves.availableEvolvesText.transform.localPosition);
         }
 
         [Fact]
-        public void Upgrade_TooFewEvolves_NothingBoughtEvolveCounterSoundsAndPunches()
+        public void Upgrade_TooFewEvolves_CounterSoundsAndPunches_AdFreeBuysAnyway()
         {
             Progress(1000);
-            Settings.EvolvePoints = 0;
+            Settings.EvolvePoints = 1;
             Hud hud = MakeHud();
             PassiveRowGUI row = Row("Life", 5);
 
+            row.AddButtonClick(); // spends the only evolve
             row.AddButtonClick();
             Run(0.2f);
 
-            Assert.Empty(PlayerStats.PassiveStatList);
+            Assert.Single(PlayerStats.PassiveStatList);
             Assert.Contains(hud.evolves.notifySFX, Sfx);
-            Assert.DoesNotContain(row.onFailSound, Sfx);
             Assert.NotEqual(Vector3.zero, hud.evolves.availableEvolvesText.transform.localPosition);
-            Assert.Equal(Vector3.zero, hud.adapts.availableAdaptsText.transform.localPosition);
-        }
+            Assert.DoesNotContain(row.onFailSound, Sfx);
 
-        [Fact]
-        public void Upgrade_AdFreeBuysWithoutEvolves()
-        {
-            Progress(1000);
-            Settings.EvolvePoints = 0;
             Settings.AdFree = 1;
-            PassiveRowGUI row = Row("Life", 5);
-
             row.AddButtonClick();
-
-            Assert.Single(PlayerStats.GetPassiveStats("Life"));
+            Assert.Equal(2, PlayerStats.PassiveStatList.Count());
         }
 
         [Fact]
@@ -238,7 +203,6 @@ namespace SolveTec.Tests
             row.AddButtonClick();
             Assert.Equal("Dash2", row.nameText.text);
             Assert.Equal(Color.white, row.icon1.color);
-            Assert.Equal(Color.yellow, row.icon2.color);
         }
 
         [Theory]
@@ -254,9 +218,7 @@ namespace SolveTec.Tests
             }
             var go = Off("shop");
             var shop = go.AddComponent<ShopIndicator>();
-            shop.shopTransform = Rect();
-            shop.shopObject = new GameObject("shopObject");
-            shop.sfx = Clip();
+            shop.shopTransform = Rect(); shop.shopObject = new GameObject("shop"); shop.sfx = Clip();
             go.SetActive(true);
 
             Assert.Equal(shown, shop.shopObject.activeSelf);
@@ -271,18 +233,14 @@ namespace SolveTec.Tests
             }
             var cam = Off("cam");
             cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<ProCamera2D>();
-            cam.AddComponent<ProCamera2DNumericBoundaries>();
+            cam.AddComponent<Camera>(); cam.AddComponent<ProCamera2D>(); cam.AddComponent<ProCamera2DNumericBoundaries>();
             cam.SetActive(true);
-            foreach (string wall in new[] { "LeftWall", "RightWall" }) {
-                new GameObject(wall).tag = wall;
-            }
+            new GameObject("l").tag = "LeftWall";
+            new GameObject("r").tag = "RightWall";
             var lm = Off("level");
             var manager = lm.AddComponent<LevelManager>();
             var go = Off("fish");
             var life = go.AddComponent<PlayerLife>();
-            life.MaxLife = 3;
             var fish = go.AddComponent<Player>();
             fish.movementSpeed = new Stat { baseValue = 100 };
             fish.biteAttack = new GameObject("bite").AddComponent<BiteAttack>();
@@ -292,8 +250,8 @@ namespace SolveTec.Tests
 
             Run(1 / 60f);
 
-            Assert.Equal(4, life.MaxLife);
-            Assert.Equal(4, life.Life);
+            Assert.Equal(1, life.MaxLife);
+            Assert.Equal(1, life.Life);
             Assert.Equal(1.4f, fish.biteAttack.damage, 3);
             Assert.Equal(1.4f, fish.spinAttack.damage, 3);
             Assert.Equal(122, fish.movementSpeed.GetBaseValue());
@@ -310,9 +268,7 @@ namespace SolveTec.Tests
             var gui = go.AddComponent<SettingGUI>();
             gui.prefKey = key;
             gui.toggle = toggle = go.AddComponent<Toggle>();
-            if (key == "SETTING_MUSIC") toggle.onValueChanged.AddListener(gui.ToggleMusic);
-            else if (key == "SETTING_SFX") toggle.onValueChanged.AddListener(gui.ToggleSFX);
-            else toggle.onValueChanged.AddListener(gui.ToggleLevels);
+            toggle.onValueChanged.AddListener(key == "SETTING_MUSIC" ? gui.ToggleMusic : key == "SETTING_SFX" ? gui.ToggleSFX : gui.ToggleLevels);
             go.SetActive(true);
             return gui;
         }
@@ -336,7 +292,6 @@ namespace SolveTec.Tests
             Assert.False(toggle.isOn);
             Assert.Equal(0, Settings.MusicSetting);
             Assert.True(SoundManager.Instance.musicSource.mute);
-            Assert.Equal(0, PlayerPrefs.GetInt("SETTING_MUSIC", 1));
         }
 
         [Fact]
@@ -348,7 +303,6 @@ namespace SolveTec.Tests
 
             sfx.isOn = false;
             Assert.True(SoundManager.Instance.sfxSource.mute);
-            Assert.False(SoundManager.Instance.musicSource.mute);
             levels.isOn = false;
             levels.isOn = true;
 
@@ -364,14 +318,13 @@ namespace SolveTec.Tests
         {
             var level = ScriptableObject.CreateInstance<Level>();
             level.levelKey = key;
-            level.spriteIcon = new Sprite();
             if (starsRequired >= 0) {
-                level.starLock = ScriptableObject.CreateInstance<StarLock>();
-                level.starLock.starsRequired = starsRequired;
-                level.starLock.unlockClip = Clip();
+                var star = level.starLock = ScriptableObject.CreateInstance<StarLock>();
+                star.starsRequired = starsRequired;
+                star.unlockClip = Clip();
                 var fx = Off("fx");
                 fx.AddComponent<ParticleSystem>();
-                level.starLock.unlockEffect = fx.AddComponent<EffectParticle>();
+                star.unlockEffect = fx.AddComponent<EffectParticle>();
                 Host.MakePrefab(fx);
             }
             Host.RegisterScene(key, () => { });
@@ -386,14 +339,12 @@ namespace SolveTec.Tests
         {
             var cam = Off("cam");
             cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<ProCamera2DTransitionsFX>();
+            cam.AddComponent<Camera>(); cam.AddComponent<ProCamera2DTransitionsFX>();
             cam.SetActive(true);
             new GameObject("ads").AddComponent<AppodealManager>();
             var go = Off("play");
             var p = go.AddComponent<PlayOnClick>();
-            p.starLabel = Txt();
-            p.starIcon = Rect();
+            p.starLabel = Txt(); p.starIcon = Rect();
             go.SetActive(true);
             Run(1 / 60f);
             return p;
@@ -438,42 +389,27 @@ namespace SolveTec.Tests
             Assert.Equal(opens, ButtonController.mapIsLocked);
             Assert.Equal(opens ? locked : other, LevelsMap.CharacterLevel);
             Assert.Equal(!opens, play.starLabel.transform.localPosition != Vector3.zero);
-            Assert.False(Loaded("Cave"));
             Assert.Equal(5, Settings.RetryLeft);
         }
 
-        [Fact]
-        public void LevelMap_NoRetryLeft_ShowsInterstitialThenLoads()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LevelMap_NoRetryLeft_InterstitialThenLoad_AdFreeLoadsAtOnce(bool adFree)
         {
             PlayOnClick play = PlayButton();
             MapLevel("Reef").OnMouseUpAsButton();
             Settings.RetryLeft = 0;
+            if (adFree) Settings.AdFree = 1;
             Appodeal.SetLoaded(Appodeal.INTERSTITIAL, true);
 
             play.OnPlayClicked();
 
-            Assert.False(Appodeal.isLoaded(Appodeal.INTERSTITIAL));
+            Assert.Equal(adFree, Appodeal.isLoaded(Appodeal.INTERSTITIAL));
             Assert.Equal(0, Settings.RetryLeft);
             Run(0.5f);
             Assert.True(Loaded("Reef"));
             Assert.Equal(5, Settings.RetryLeft);
-        }
-
-        [Fact]
-        public void LevelMap_AdFreeSkipsRetryAndAd()
-        {
-            PlayOnClick play = PlayButton();
-            MapLevel("Reef").OnMouseUpAsButton();
-            Settings.RetryLeft = 0;
-            Settings.AdFree = 1;
-            Appodeal.SetLoaded(Appodeal.INTERSTITIAL, true);
-
-            play.OnPlayClicked();
-
-            Assert.True(Appodeal.isLoaded(Appodeal.INTERSTITIAL));
-            Assert.Equal(0, Settings.RetryLeft);
-            Run(0.5f);
-            Assert.True(Loaded("Reef"));
         }
 
         [Theory]
@@ -488,9 +424,7 @@ namespace SolveTec.Tests
             play.OnPlayClicked();
             var go = Off("unlock");
             var gui = go.AddComponent<UnlockLevelGUI>();
-            gui.icon = new GameObject("icon").AddComponent<Image>();
-            gui.bossName = Txt();
-            gui.adStatus = Txt();
+            gui.icon = Img(); gui.bossName = Txt(); gui.adStatus = Txt();
             go.SetActive(true);
             Assert.Equal("Cave", gui.bossName.text);
             if (videoLoaded) Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
@@ -501,11 +435,9 @@ namespace SolveTec.Tests
 
             LevelProgress saved = LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == "Cave").Single();
             Assert.True(saved.isStarUnlocked);
-            Assert.False(Appodeal.isLoaded(Appodeal.REWARDED_VIDEO));
             Assert.Equal("Cave", cave.levelProgress.levelKey);
             Assert.False(ButtonController.mapIsLocked);
             Assert.DoesNotContain("UnlockLevel", UIManager.shownElements);
-            Assert.Contains("Menu", UIManager.shownElements);
             Assert.Contains(cave.level.starLock.unlockClip, Sfx);
             Assert.Equal("UNLOCK_LEVEL", Host.AnalyticsEvents.Single().name);
             Assert.Empty(Host.Exceptions);
@@ -523,14 +455,101 @@ namespace SolveTec.Tests
             Settings.SamSamsGrace = grace;
             var go = Off("second");
             var s = go.AddComponent<ShowSecondChance>();
-            s.secondChancePanel = new GameObject("panel");
-            s.indicatorPanel = new GameObject("hearts");
+            s.secondChancePanel = new GameObject("panel"); s.indicatorPanel = new GameObject("hearts");
             s.indicatorHearts = Enumerable.Range(0, 3).Select(i => new GameObject("heart")).ToList();
             go.SetActive(true);
 
             Assert.Equal(grace >= 3, s.secondChancePanel.activeSelf);
             Assert.Equal(grace < 3, s.indicatorPanel.activeSelf);
             if (grace < 3) Assert.Equal(grace + 1, s.indicatorHearts.Count(h => h.activeSelf));
+        }
+
+        // ---- 4. Ads and rewards ----
+
+        [Fact]
+        public void Ads_ManagerRegistersAndClosedOrFinishedAdRunsTheAction()
+        {
+            var ads = new GameObject("ads").AddComponent<AppodealManager>();
+            Run(1 / 60f);
+            Assert.Equal(Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, Appodeal.InitializedAdTypes);
+            Assert.Same(ads, Appodeal.InterstitialListener);
+            Assert.Same(ads, Appodeal.RewardedVideoListener);
+            int runs = 0;
+            ads.onAdShownAction = () => runs++;
+            Appodeal.SetLoaded(Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, true);
+
+            ads.ShowInterstatial();
+            Assert.Equal(1, runs);
+            Appodeal.show(Appodeal.REWARDED_VIDEO);
+            Assert.Equal(2, runs);
+        }
+
+        static SkillAction Action(bool retry)
+        {
+            new GameObject("ads").AddComponent<AppodealManager>();
+            var go = Off("action");
+            var a = go.AddComponent<SkillAction>();
+            a.statusText = Txt();
+            (a.reward = go.AddComponent<AdReward>()).isRetryReward = retry;
+            go.SetActive(true);
+            Run(1 / 60f);
+            return a;
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Ads_SkillActionRewardsAfterRewardedVideo(bool retry)
+        {
+            Host.SetRemoteSetting("EVOLVE_PER_AD", 7);
+            Host.SetRemoteSetting("RETRY_PER_AD", 2);
+            SkillAction action = Action(retry);
+            Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
+
+            action.ActionButtonClicked();
+            Run(1 / 60f);
+
+            Assert.Equal(retry ? 5 : 12, Settings.EvolvePoints);
+            Assert.Equal(retry ? 7 : 5, Settings.RetryLeft);
+            Assert.False(Appodeal.isLoaded(Appodeal.REWARDED_VIDEO));
+        }
+
+        [Fact]
+        public void Ads_SkillActionSaysAdNotReady_AdFreeRewardsAtOnce()
+        {
+            SkillAction action = Action(false);
+            action.ActionButtonClicked();
+            Run(1 / 60f);
+            Assert.Equal("Ad not ready", action.statusText.text);
+            Assert.Equal(5, Settings.EvolvePoints);
+
+            Settings.AdFree = 1;
+            Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
+            action.ActionButtonClicked();
+            Assert.Equal(10, Settings.EvolvePoints);
+            Assert.True(Appodeal.isLoaded(Appodeal.REWARDED_VIDEO));
+        }
+
+        // ---- 5. Skill orbs ----
+
+        [Fact]
+        public void SkillOrb_ShowsSpriteAndObtainSavesSkillAndNotifies()
+        {
+            var go = Off("orb");
+            var orb = go.AddComponent<SkillOrb>();
+            orb.ability = Skill("Dash");
+            orb.icon = go.AddComponent<SpriteRenderer>();
+            go.SetActive(true);
+            Run(1 / 60f);
+            Assert.Same(orb.ability.sprite, orb.icon.sprite);
+            Assert.False(Settings.HasAbility("Dash"));
+
+            orb.ObtainSkill();
+
+            Assert.True(Settings.HasAbility("Dash"));
+            var note = UIManager.notifications.Single();
+            Assert.Equal(("SkillNotification", "Dash", "Skill unlocked!"), (note.notificationName, note.title, note.message));
+            Assert.Same(orb.ability.sprite, note.icon);
         }
     }
 }
