@@ -15,7 +15,8 @@ namespace SolveTec {
 
         /// <summary>
         /// Adds value to the progress, or sets it, and completes the achievement at untilComplete.
-        /// The change is saved on the next game state change; a key the map lacks changes nothing.
+        /// A first change is saved at once, later ones on the next game state change; a key the map
+        /// lacks changes nothing.
         /// </summary>
         public void UpdateAchievement(int value, bool add = false) {
             AchievementProgressPair pair;
@@ -23,13 +24,13 @@ namespace SolveTec {
                 return;
             }
 
-            if (pair.progress == null) {
+            bool isNew = pair.progress == null;
+            if (isNew) {
                 pair.progress = new AchievementProgress();
                 pair.progress.key = key;
                 pair.progress.name = name;
                 pair.progress.category = category;
                 pair.progress.achievementPoints = scoreReward;
-                LocalRepository.Instance.Insert(pair.progress);
             }
 
             pair.progress.progress = add ? pair.progress.progress + value : value;
@@ -37,6 +38,11 @@ namespace SolveTec {
             if (pair.progress.progress >= untilComplete) {
                 pair.progress.isCompleted = true;
                 pair.isCompleted = true;
+            }
+
+            // A first update is saved at once with its progress; later ones wait for the state change.
+            if (isNew) {
+                LocalRepository.Instance.Insert(pair.progress);
             }
 
             if (!AchievementManager.updatedProgress.Contains(pair.progress)) {

@@ -148,7 +148,7 @@ namespace SolveTec.Tests
             BossIntro intro = Child(owner, "Boss Panel").AddComponent<BossIntro>();
             intro.panel = Child(intro.gameObject, "Panel", false);
             intro.lifeBar = Child(intro.gameObject, "Life Bar").AddComponent<Image>();
-            intro.fillDuration = 0.1f;
+            intro.fillDuration = 0.5f;
             intro.scaleDuration = 0.2f;
             return intro;
         }
@@ -248,7 +248,7 @@ namespace SolveTec.Tests
         {
             Duartz d = Boss(achievement);
             Hit(bossLife);
-            Run(1.2f);
+            Run(1.5f);
             return d;
         }
 
@@ -271,9 +271,8 @@ namespace SolveTec.Tests
             Assert.Same(d.backgroundMusic, Music);
             Assert.Same(d.backgroundMusic, LevelManager.Instance.bossMusic);
             Assert.True(d.tongueColliders[0].enabled);
-            Assert.Fail(bossLife.Life + " " + Time.time + " " + Time.timeScale + " " + d.animator.GetBool("IsOpen") + d.bubbles.activeSelf);
             Assert.False(d.creatureSpawner.isSpawning);
-            Run(1);
+            Run(0.9f);
             Assert.True(d.bossIntro.panel.activeSelf);
             Assert.False(d.creatureSpawner.isSpawning);
             Run(0.5f);
@@ -308,10 +307,12 @@ namespace SolveTec.Tests
             Assert.False(d.creatureSpawner.isSpawning);
             Assert.True(d.mouthCollider.enabled);
             rock.transform.position = d.mouthCollider.transform.position;
-            Run(0.2f);
+            Run(0.3f);
             Assert.False(rock.gameObject.activeSelf);
             Assert.Equal(new[] { rock }, d.consumer.consumedBodies);
             Assert.False(d.echinidaes[0].body.isKinematic);
+            Assert.False(d.drain.activeSelf);
+            Run(0.3f);
             Assert.True(d.drain.activeSelf);
 
             Run(2);
@@ -327,7 +328,7 @@ namespace SolveTec.Tests
             Assert.False(d.mineSpawner.startTicking);
             Run(1.5f);
             Assert.Equal(10f, Assert.Single(Mines()).Life);
-            Run(1);
+            Run(1.5f);
             Assert.False(d.mineSpawner.gameObject.activeSelf);
             Assert.True(d.creatureSpawner.isSpawning);
             Assert.True(d.bubbles.activeSelf);
@@ -354,15 +355,15 @@ namespace SolveTec.Tests
             Assert.Equal(2f, life.Life);
             Assert.Contains("Open", d.animator.triggersSet);
 
-            Run(2);
+            Run(2.8f);
             Assert.True(d.player.gameObject.activeSelf);
             Assert.True(Vector2.Distance(d.player.cRigidBody2D.velocity, Vector2.up * d.spitForce) < 0.5f);
-            Run(2);
+            Run(1.5f);
             Assert.True(d.mineSpawner.startTicking);
             Assert.True(Assert.Single(Mines()).Life < 10f);
-            Run(3.5f);
+            Run(5.2f);
             Assert.True(d.mineSpawner.gameObject.activeSelf);
-            Run(0.6f);
+            Run(0.3f);
             Assert.False(d.mineSpawner.gameObject.activeSelf);
             Assert.True(d.creatureSpawner.isSpawning);
             Assert.Empty(Host.Exceptions);

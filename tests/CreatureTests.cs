@@ -5,7 +5,7 @@ using Xunit;
 namespace SolveTec.Tests;
 public class CreatureTests : EngineTest
 {
-    // ---- builders (objects are left inactive; the caller activates them as a scene load would) ----
+    // Builders leave objects inactive; the test activates them as a scene load would.
 
     static GameObject Obj(string name, string layer, float x, float y = 0, bool body = false)
     {
@@ -24,6 +24,8 @@ public class CreatureTests : EngineTest
         return go.GetComponent<T>();
     }
 
+    static T On<T>(T c) where T : Component => On<T>(c.gameObject);
+
     static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
     {
         var b = go.AddComponent<T>();
@@ -31,7 +33,7 @@ public class CreatureTests : EngineTest
         return b;
     }
 
-    /// <summary>A fish at (x, 0) facing +x that acts every 0.5 s, seeing 90 degrees up to 8 (+2 for its scale).</summary>
+    // Faces +x, acts every 0.5 s, sees 90 degrees up to 8 (+2 for its scale).
     static CreatureAI Fish(float x = 0, bool seek = true, bool flee = true, float speed = 1)
     {
         var go = Obj("fish", "Creature", x);
@@ -49,7 +51,7 @@ public class CreatureTests : EngineTest
         return ai;
     }
 
-    /// <summary>A fish that parks itself at a spawn point when idle and unseen for over 0.8 s.</summary>
+    // Parks at its spawn point when idle and unseen for over 0.8 s.
     static CreatureAI RestingFish()
     {
         var ai = Fish(seek: false, flee: false, speed: 50);
@@ -58,7 +60,7 @@ public class CreatureTests : EngineTest
         ai.cSkinnedMeshRenderer = ai.gameObject.AddComponent<SkinnedMeshRenderer>();
         ai.cSpriteMeshInstace = ai.gameObject.AddComponent<Anima2D.SpriteMeshInstance>();
         ai.cSpriteMeshInstace.spriteMesh = ScriptableObject.CreateInstance<Anima2D.SpriteMesh>();
-        return On<CreatureAI>(ai.gameObject);
+        return On(ai);
     }
 
     static Creature Player(float x, float y)
@@ -70,13 +72,11 @@ public class CreatureTests : EngineTest
 
     static Camera Cam(float x, float y)
     {
-        var go = new GameObject("camera");
-        go.tag = "MainCamera";
+        var go = new GameObject("camera") { tag = "MainCamera" };
         go.transform.position = new Vector3(x, y, -10);
         return go.AddComponent<Camera>();
     }
 
-    /// <summary>An effect template (inactive scene object) whose pool is keyed by its name.</summary>
     static T Effect<T>(string key) where T : Effect
     {
         var go = new GameObject(key);
@@ -93,21 +93,24 @@ public class CreatureTests : EngineTest
 
     static GameObject Prefab(string name, bool active = false)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.AddComponent<CircleCollider2D>();
-        go.AddComponent<Rigidbody2D>();
+        var go = Obj(name, null, 0, 0, true);
         Host.MakePrefab(go);
         go.SetActive(active);
         return go;
     }
 
-    /// <summary>A trigger attack on a kinematic body, parked far away until moved onto a target.</summary>
-    static Attack Bite(float damage)
+    // A trigger on a kinematic body.
+    static GameObject Trigger(string name, float x)
     {
-        var go = Obj("bite", null, -50, 0, true);
+        var go = Obj(name, null, x, 0, true);
         go.GetComponent<Rigidbody2D>().isKinematic = true;
         go.GetComponent<CircleCollider2D>().isTrigger = true;
+        return go;
+    }
+
+    static Attack Bite(float damage)
+    {
+        var go = Trigger("bite", -50);
         var a = go.AddComponent<Attack>();
         a.damage = damage;
         a.attackType = DamageType.Bite;
@@ -145,7 +148,7 @@ public class CreatureTests : EngineTest
         var emoji = Effect<EffectEmoji>("emoji");
         (canSeek ? ai.seekingBehavior : ai.fleeingBehavior).emoji = emoji;
         ai.emojiPosition = ai.gameObject;
-        On<CreatureAI>(ai.gameObject);
+        On(ai);
         var player = Player(5, 1);
 
         Run(0.6f);
@@ -168,8 +171,8 @@ public class CreatureTests : EngineTest
     {
         var ai = Fish();
         ai.actionLocked = locked;
-        On<ObstacleLife>(Rock("Obstacle", 3, 1).gameObject);
-        On<CreatureAI>(ai.gameObject);
+        On(Rock("Obstacle", 3, 1));
+        On(ai);
 
         Run(0.6f);
         Assert.Equal(locked, ai.transform.right.x > 0);
@@ -179,15 +182,15 @@ public class CreatureTests : EngineTest
     }
 
     [Theory]
-    [InlineData(-5, 0, false)] // behind it
-    [InlineData(11, 0, false)] // beyond view radius 8 + 2
-    [InlineData(5, 0, true)]   // a wall on the line of sight
-    public void FishIgnoresPlayerOutOfViewOrBehindAWall(float x, float y, bool wall)
+    [InlineData(-5, false)] // behind it
+    [InlineData(11, false)] // beyond view radius 8 + 2
+    [InlineData(5, true)]   // a wall on the line of sight
+    public void FishIgnoresPlayerOutOfViewOrBehindAWall(float x, bool wall)
     {
         var ai = Fish();
-        if (wall) On<ObstacleLife>(Rock("Obstacle", 2.5f, 1).gameObject);
-        On<CreatureAI>(ai.gameObject);
-        var player = Player(x, y);
+        if (wall) On(Rock("Obstacle", 2.5f, 1));
+        On(ai);
+        var player = Player(x, 0);
 
         Assert.DoesNotContain(ai.GetVisibleTargets(), t => t == player.transform);
         Run(0.6f);
@@ -198,7 +201,7 @@ public class CreatureTests : EngineTest
     [Fact]
     public void SetStateRefusesAStateWithoutBehaviourOrTarget()
     {
-        var ai = On<CreatureAI>(Fish(seek: false, flee: false).gameObject);
+        var ai = On(Fish(seek: false, flee: false));
         var player = Player(5, 0);
 
         Run(0.6f);
@@ -218,7 +221,7 @@ public class CreatureTests : EngineTest
     [InlineData(false, true)]  // fleer: the player is destroyed
     public void FishGoesIdleOnceItsTargetIsLost(bool canSeek, bool destroyed)
     {
-        var ai = On<CreatureAI>(Fish(seek: canSeek).gameObject);
+        var ai = On(Fish(seek: canSeek));
         var player = Player(5, 1);
         Run(0.6f);
         Assert.NotEqual(CreatureState.Idle, ai.GetState());
@@ -274,11 +277,9 @@ public class CreatureTests : EngineTest
         var point = Obj("point", null, 5).AddComponent<SpawnPoint>();
         point.ai = ai;
         var empty = Obj("empty", null, 5, 0.3f).AddComponent<SpawnPoint>();
-        On<SpawnPoint>(point.gameObject);
-        On<SpawnPoint>(empty.gameObject);
-        var range = Obj("range", null, -20, 0, true);
-        range.GetComponent<Rigidbody2D>().isKinematic = true;
-        range.GetComponent<CircleCollider2D>().isTrigger = true;
+        On(point);
+        On(empty);
+        var range = Trigger("range", -20);
         range.AddComponent<SpawnRange>();
         range.SetActive(true);
         Run(0.05f);
@@ -393,14 +394,12 @@ public class CreatureTests : EngineTest
     [Fact]
     public void HitMineCountsDownThenExplodesDamagingThroughArmourAndPushing()
     {
-        var mine = On<MineLife>(Mine(0, 3).gameObject);
+        var mine = On(Mine(0, 3));
         var rock = Rock("Obstacle", 2, 10);
         rock.armorType = 0;
-        On<ObstacleLife>(rock.gameObject);
-        var body = Obj("body", "Creature", 0, 3, true);
-        body.SetActive(true);
-        var far = Obj("far", "Creature", 0, 8, true);
-        far.SetActive(true);
+        On(rock);
+        var body = On<Rigidbody2D>(Obj("body", "Creature", 0, 3, true));
+        var far = On<Rigidbody2D>(Obj("far", "Creature", 0, 8, true));
         var bite = Bite(1);
 
         Touch(bite, mine);
@@ -419,8 +418,8 @@ public class CreatureTests : EngineTest
         Assert.True(mine == null);
         Assert.Equal(1, Particles(mine.explosionEffect));
         Assert.Equal(10 - (1 + 2), rock.Life); // the hitter's damage plus the mine's
-        Assert.Equal(new Vector2(0, 3 * 11), body.GetComponent<Rigidbody2D>().velocity);
-        Assert.Equal(Vector2.zero, far.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(new Vector2(0, 3 * 11), body.velocity);
+        Assert.Equal(Vector2.zero, far.velocity);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -429,8 +428,7 @@ public class CreatureTests : EngineTest
     [InlineData(true, 3)]  // one at once, then the next when the last explodes
     public void MineSpawnerLaunchesMinesOnItsIntervalOrOneAfterAnother(bool onlyOne, int launched)
     {
-        var prefab = Mine(0, 9).gameObject;
-        Host.MakePrefab(prefab);
+        var prefab = Host.MakePrefab(Mine(0, 9).gameObject);
         prefab.SetActive(true);
         var go = new GameObject("mineSpawner");
         go.SetActive(false);
@@ -483,7 +481,7 @@ public class CreatureTests : EngineTest
         box.items.Add(Prefab("pearl", true));
         box.useRandomPosition = true;
         rock.OnDestroyed.AddListener(box.DropItems); // as the scene wires it
-        On<ObstacleLife>(rock.gameObject);
+        On(rock);
         var bite = Bite(1);
 
         bite.transform.position = rock.transform.position;
@@ -527,7 +525,7 @@ public class CreatureTests : EngineTest
         var wall = rock.gameObject.AddComponent<Rigidbody2D>();
         wall.isKinematic = true;
         var act = rock.gameObject.AddComponent<ActivateRigidbody>();
-        On<ObstacleLife>(rock.gameObject);
+        On(rock);
         var u = Urchin(0);
         u.timeUntilSticky = untilSticky;
         var body = u.GetComponent<Rigidbody2D>();
@@ -553,7 +551,7 @@ public class CreatureTests : EngineTest
     [InlineData("Obstacle", false)]
     public void UrchinSticksOnlyWhenStickyAndToItsLayers(string layer, bool sticky)
     {
-        On<ObstacleLife>(Rock(layer, 2, 1).gameObject);
+        On(Rock(layer, 2, 1));
         var u = Urchin(0);
         u.sticky = sticky;
         u.GetComponent<Rigidbody2D>().velocity = new Vector2(5, 0);
@@ -565,8 +563,7 @@ public class CreatureTests : EngineTest
     [Fact]
     public void PlayerInTheDropZoneDropsUrchinsOneAfterAnother()
     {
-        var zone = Obj("zone", null, 0);
-        zone.GetComponent<CircleCollider2D>().isTrigger = true;
+        var zone = Trigger("zone", 0);
         var drop = zone.AddComponent<EchinidaeDrop>();
         drop.collisionLayers = LayerMask.GetMask("Player");
         var bodies = new[] { Urchin(10), Urchin(12) }.Select(u => u.GetComponent<Rigidbody2D>()).ToArray();

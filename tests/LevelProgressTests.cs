@@ -329,6 +329,7 @@ namespace SolveTec.Tests
             Assert.True(record.gameObject.activeSelf);
             Assert.Equal(total.ToString(), record.recordScore.text);
             Assert.Equal(saved.bestTime.FloatToFormattedTimeMS(), record.recordTime.text);
+            Assert.Equal(total, AchievementManager.achievementMap["richestFin"].progress.progress);
         }
 
         [Fact]
@@ -443,7 +444,7 @@ namespace SolveTec.Tests
             Assert.False(other.IsCompleted());
             other.UpdateAchievement(10);
             Assert.True(other.IsCompleted());
-            Assert.Equal(0, repo.SearchFor<AchievementProgress>(a => a.key == "other").Single().progress);
+            Assert.Equal(4, repo.SearchFor<AchievementProgress>(a => a.key == "other").Single().progress);
             GameManager.State = GameState.Paused;
             AchievementProgress row = repo.SearchFor<AchievementProgress>(a => a.key == "other").Single();
             Assert.Equal((10, true), (row.progress, row.isCompleted));
