@@ -176,7 +176,6 @@ public class CreatureTests : EngineTest
 
         Run(0.6f);
         Assert.Equal(locked, ai.transform.right.x > 0);
-        // Upside down after the turn, so its Y scale is mirrored.
         Assert.Equal(locked, ai.transform.localScale.y > 0);
         Assert.Equal(!locked, ai.animator.triggersSet.Contains("Swim"));
     }
@@ -499,7 +498,7 @@ public class CreatureTests : EngineTest
         Run(1.1f);
         var pearls = Object.FindObjectsOfType<Transform>().Where(t => t.name == "pearl(Clone)").ToList();
         Assert.Equal(2, pearls.Count);
-        Assert.All(pearls, p => Assert.True(Mathf.Abs(p.position.x - 4) <= 3 && Mathf.Abs(p.position.y) <= 3));
+        Assert.All(pearls, p => Assert.True(p.position != new Vector3(4, 0) && Mathf.Abs(p.position.x - 4) <= 3 && Mathf.Abs(p.position.y) <= 3));
         Assert.Empty(Host.Exceptions);
     }
 
