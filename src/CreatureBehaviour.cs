@@ -49,12 +49,15 @@ namespace SolveTec {
         }
 
         /// <summary>
-        /// True when the target is gone, inactive or farther than the creature's view radius.
+        /// True when the behaviour gives up its target: the target is farther than the view radius
+        /// and the creature goes back to Idle, or it is gone or inactive. Without an idle behaviour a
+        /// creature keeps after a target that is only far off.
         /// </summary>
         protected bool TargetLost(Creature target) {
-            if (target == null || !target.gameObject.activeInHierarchy)
-                return true;
-            return Vector2.Distance(AI.cTransform.position, target.transform.position) > AI.addScaleX(AI.viewRadius);
+            bool gone = target == null || !target.gameObject.activeInHierarchy;
+            if (!gone && Vector2.Distance(AI.cTransform.position, target.transform.position) <= AI.addScaleX(AI.viewRadius))
+                return false;
+            return AI.SetState(CreatureState.Idle) || gone;
         }
     }
 }

@@ -6,10 +6,8 @@ namespace SolveTec {
         public override void ExecuteBehavior() {
             CreatureAI ai = AI;
             Creature target = ai.targetCreature;
-            if (TargetLost(target)) {
-                if (ai.SetState(CreatureState.Idle) || target == null || !target.gameObject.activeInHierarchy)
-                    return;
-            }
+            if (TargetLost(target))
+                return;
 
             CreatureAction.RotateAway(ai, ai.cTransform.position, target.transform.position);
             CreatureAction.MoveForward(ai);

@@ -9,11 +9,8 @@ namespace SolveTec {
         public override void ExecuteBehavior() {
             CreatureAI ai = AI;
             Creature target = ai.targetCreature;
-            if (TargetLost(target)) {
-                // Without an idle behaviour a creature keeps after a target that is only far off.
-                if (ai.SetState(CreatureState.Idle) || target == null || !target.gameObject.activeInHierarchy)
-                    return;
-            }
+            if (TargetLost(target))
+                return;
 
             Vector3 predicted = CreatureAction.TargetPrediction(target.transform, target.cRigidBody2D.velocity, ai.predictionTime);
             CreatureAction.RotateToward(ai, ai.cTransform.position, predicted);
