@@ -5,12 +5,7 @@ namespace SolveTec {
     /// Marker for an inspector drawer: the limits a MinMaxRange field may be set within.
     /// </summary>
     public class MinMaxRangeAttribute : PropertyAttribute {
-        public float minLimit;
-        public float maxLimit;
-
         public MinMaxRangeAttribute(float minLimit, float maxLimit) {
-            this.minLimit = minLimit;
-            this.maxLimit = maxLimit;
         }
     }
 }

@@ -1,7 +1,5 @@
 namespace SolveTec {
     public enum Personality {
-        Neutral,
-        Friendly,
-        Aggressive
+        Neutral
     }
 }

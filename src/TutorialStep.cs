@@ -7,7 +7,6 @@ namespace SolveTec {
         Start,
         Move,
         Eat,
-        Grow,
-        Complete
+        Grow
     }
 }

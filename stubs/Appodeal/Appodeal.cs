@@ -33,16 +33,11 @@ namespace AppodealAds.Unity.Api
         public const int REWARDED_VIDEO = 128;
 
         /// <summary>What a watched rewarded video reports to onRewardedVideoFinished.</summary>
-        public const double REWARD_AMOUNT = 1;
-        public const string REWARD_NAME = "reward";
+        const double REWARD_AMOUNT = 1;
+        const string REWARD_NAME = "reward";
 
         // Host-facing records of the calls made.
-        public static string AppKey { get; private set; }
         public static int InitializedAdTypes { get; private set; }
-        public static bool HasConsent { get; private set; }
-        public static bool ChildDirected { get; private set; }
-        public static bool LocationPermissionCheckDisabled { get; private set; }
-        public static bool WriteExternalStoragePermissionCheckDisabled { get; private set; }
         public static IInterstitialAdListener InterstitialListener { get; private set; }
         public static IRewardedVideoAdListener RewardedVideoListener { get; private set; }
 
@@ -50,14 +45,12 @@ namespace AppodealAds.Unity.Api
 
         public static void initialize(string appKey, int adTypes, bool hasConsent)
         {
-            AppKey = appKey;
             InitializedAdTypes |= adTypes;
-            HasConsent = hasConsent;
         }
 
-        public static void setChildDirectedTreatment(bool value) { ChildDirected = value; }
-        public static void disableLocationPermissionCheck() { LocationPermissionCheckDisabled = true; }
-        public static void disableWriteExternalStoragePermissionCheck() { WriteExternalStoragePermissionCheckDisabled = true; }
+        public static void setChildDirectedTreatment(bool value) { }
+        public static void disableLocationPermissionCheck() { }
+        public static void disableWriteExternalStoragePermissionCheck() { }
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) { InterstitialListener = listener; }
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) { RewardedVideoListener = listener; }
 
@@ -102,12 +95,7 @@ namespace AppodealAds.Unity.Api
         public static void Reset()
         {
             loaded = 0;
-            AppKey = null;
             InitializedAdTypes = 0;
-            HasConsent = false;
-            ChildDirected = false;
-            LocationPermissionCheckDisabled = false;
-            WriteExternalStoragePermissionCheckDisabled = false;
             InterstitialListener = null;
             RewardedVideoListener = null;
         }

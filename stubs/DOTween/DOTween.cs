@@ -10,7 +10,7 @@ namespace DG.Tweening {
 
     public enum Ease { Linear, InSine, OutFlash }
 
-    public enum SpiralMode { Expand, ExpandThenContract }
+    public enum SpiralMode { Expand }
 
     public enum ScrambleMode { None, Numerals }
 

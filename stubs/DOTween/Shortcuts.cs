@@ -86,7 +86,7 @@ namespace DG.Tweening {
                 Vector3 s = target.localPosition;
                 return p => {
                     float e = p * duration;
-                    float r = speed * (mode == SpiralMode.Expand ? e : Math.Min(e, duration - e));
+                    float r = speed * e;
                     double a = speed * frequency * e;
                     Vector3 off = u * (r * (float)Math.Cos(a)) + w * (r * (float)Math.Sin(a)) + ax * (depth * e);
                     target.localPosition = Snap(s + off, snapping);

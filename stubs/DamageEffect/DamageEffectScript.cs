@@ -7,7 +7,7 @@ namespace DamageEffect
 {
     public class DamageEffectScript : MonoBehaviour
     {
-        public float blinkInterval = 0.1f;
+        const float blinkInterval = 0.1f;
 
         List<Renderer> blinking;
         List<bool> wasEnabled;

@@ -16,8 +16,6 @@ namespace DoozyUI
     public class UINotificationRecord
     {
         public string notificationName;
-        public float lifetime;
-        public bool addToNotificationQueue;
         public string title;
         public string message;
         public Sprite icon;
@@ -44,8 +42,7 @@ namespace DoozyUI
             string title, string message, Sprite icon)
         {
             notifications.Add(new UINotificationRecord {
-                notificationName = notificationName, lifetime = lifetime,
-                addToNotificationQueue = addToNotificationQueue, title = title, message = message, icon = icon
+                notificationName = notificationName, title = title, message = message, icon = icon
             });
         }
 

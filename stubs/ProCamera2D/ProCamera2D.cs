@@ -1,5 +1,5 @@
 // Stand-in for the ProCamera2D plugin (2D camera): follows the mean position of its targets, clamped by
-// numeric boundaries; shake and transition effects are only recorded.
+// numeric boundaries; shake and transition effects do nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,23 +63,15 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             }
         }
 
-        /// <summary>The presets shaken, in order (host-facing).</summary>
-        public readonly List<int> shakes = new List<int>();
-
         public void Shake(int presetIndex)
         {
-            shakes.Add(presetIndex);
         }
     }
 
     public class ProCamera2DTransitionsFX : MonoBehaviour
     {
-        /// <summary>How many exit transitions were played (host-facing).</summary>
-        public int exitCount;
-
         public void TransitionExit()
         {
-            exitCount++;
         }
     }
 }

@@ -31,7 +31,6 @@ namespace Assets.Plugins.SmartLevelsMap.Scripts
         public int editorNumber;
         public Level level;
         public LevelProgress levelProgress;
-        public bool isLocked;
 
         void Awake()
         {
@@ -44,7 +43,6 @@ namespace Assets.Plugins.SmartLevelsMap.Scripts
         public void UpdateState(LevelProgress progress, bool isLocked)
         {
             levelProgress = progress;
-            this.isLocked = isLocked;
         }
 
         /// <summary>A click on the level (the host delivers it): the character moves here unless the map is locked.</summary>

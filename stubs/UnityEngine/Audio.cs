@@ -7,13 +7,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -23,7 +22,6 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public float volume = 1f;
-        public float pitch = 1f;
 
         bool playing;
         float startedAt;
@@ -35,7 +33,7 @@ namespace UnityEngine
             get {
                 if (!playing) return false;
                 if (loop || clip == null || clip.length <= 0f) return clip != null;
-                return Time.realtimeSinceStartup - startedAt < clip.length / Mathf.Max(pitch, 0.01f);
+                return Time.realtimeSinceStartup - startedAt < clip.length;
             }
         }
 
@@ -47,9 +45,7 @@ namespace UnityEngine
 
         public void Stop() { playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip != null) oneShots.Add(clip);
         }

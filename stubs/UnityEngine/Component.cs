@@ -13,25 +13,15 @@ namespace UnityEngine
 
         public Transform transform { get { return go.transform; } }
 
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public string tag { get { return go.tag; } }
 
         public bool CompareTag(string tag) { return go.tag == tag; }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-
-        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
 
         /// <summary>Called once when the component first becomes active in the scene (engine components only).</summary>
         internal virtual void EngineAwake() { }
@@ -50,8 +40,6 @@ namespace UnityEngine
                 Host.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -62,8 +50,6 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(routine); }
-
         /// <summary>Calls the named method after the given scaled delay.</summary>
         public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
 
@@ -72,11 +58,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            T so = (T)Activator.CreateInstance(typeof(T), true);
             so.name = "";
             Serialization.InitFields(so);
             return so;

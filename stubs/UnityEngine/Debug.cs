@@ -7,27 +7,13 @@ namespace UnityEngine
     {
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString(), false); }
 
-        public static void Log(object message, Object context) { Log(message); }
-
-        public static void LogWarning(object message) { Write("Warning: " + message, false); }
-
         public static void LogError(object message) { Write("Error: " + message, true); }
-
-        public static void LogError(object message, Object context) { LogError(message); }
 
         public static void LogException(Exception exception) { Write("Exception: " + exception, true); }
 
         public static void DrawRay(Vector3 start, Vector3 dir) { }
 
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
         private static void Write(string line, bool error)
         {

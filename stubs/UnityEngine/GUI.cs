@@ -5,12 +5,12 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+        UpperLeft
     }
 
     public class GUIStyleState
     {
-        public Color textColor = Color.black;
+        public Color textColor;
     }
 
     public class GUIStyle
@@ -25,9 +25,7 @@ namespace UnityEngine
         /// <summary>A label drawn this frame (not Unity API; for the host).</summary>
         public class DrawnLabel
         {
-            public Rect position;
             public string text;
-            public GUIStyle style;
         }
 
         /// <summary>The labels drawn by OnGUI in the current frame.</summary>
@@ -35,11 +33,9 @@ namespace UnityEngine
 
         internal static void BeginFrame() { labels.Clear(); }
 
-        public static void Label(Rect position, string text) { Label(position, text, null); }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
-            labels.Add(new DrawnLabel { position = position, text = text, style = style });
+            labels.Add(new DrawnLabel { text = text });
         }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         private bool _activeSelf = true;
         internal bool isPrefab;
         internal bool dontDestroyOnLoad;
-        internal bool pendingDestroy;
 
         public GameObject() : this("New Game Object") { }
 
@@ -56,8 +55,6 @@ namespace UnityEngine
         /// <summary>Sets activeSelf without messages (used while a clone is being assembled).</summary>
         internal void SetActiveRaw(bool value) { _activeSelf = value; }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public static GameObject FindWithTag(string tag)
         {
             foreach (GameObject go in Host.SceneObjects())
@@ -65,15 +62,12 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (!rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             Serialization.InitFields(c);
@@ -109,16 +103,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {

@@ -20,7 +20,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts during messages and coroutines (logged, not rethrown).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>Every Debug.Log / LogWarning / LogError / LogException line, as printed.</summary>
+        /// <summary>Every Debug.Log / LogError / LogException line, as printed.</summary>
         public static readonly List<string> Logs = new List<string>();
 
         /// <summary>Analytics.CustomEvent calls, in order.</summary>
@@ -37,7 +37,6 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
                 Time.time += Time.deltaTime;
-                Time.unscaledTime += deltaTime;
                 Time.timeSinceLevelLoad += Time.deltaTime;
                 Time.realtimeSinceStartup += deltaTime;
                 RunStarts();

@@ -11,7 +11,7 @@ namespace UnityEngine
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>();
         static int nextUserLayer = 8;
 
-        public int value { get { return mask; } set { mask = value; } }
+        public int value { get { return mask; } }
 
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }

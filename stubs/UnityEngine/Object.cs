@@ -42,30 +42,12 @@ namespace UnityEngine
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 
         // Instantiate: the clone is built by Serialization.Clone; position/rotation/parent are applied to its root.
-        public static Object Instantiate(Object original) { return Serialization.Instantiate(original, null, false, default(Vector3), default(Quaternion), true); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Serialization.Instantiate(original, parent, false, default(Vector3), default(Quaternion)); }
 
-        public static Object Instantiate(Object original, Transform parent) { return Serialization.Instantiate(original, parent, false, default(Vector3), default(Quaternion), false); }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Serialization.Instantiate(original, parent, false, default(Vector3), default(Quaternion), instantiateInWorldSpace); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Serialization.Instantiate(original, null, true, position, rotation, true); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Serialization.Instantiate(original, parent, true, position, rotation, true); }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Serialization.Instantiate(original, null, true, position, rotation); }
 
         /// <summary>Marks the object for destruction at the end of the frame (at once when called outside a frame).</summary>
         public static void Destroy(Object obj) { Host.Destroy(obj); }
-
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -83,7 +65,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (Object o in FindObjectsOfType(type)) return o;
+            foreach (Object o in FindObjectsOfType(type, false)) return o;
             return null;
         }
 
@@ -95,8 +77,6 @@ namespace UnityEngine
             foreach (Object o in FindObjectsOfType(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {

@@ -19,12 +19,6 @@ namespace UnityEngine
             foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>()) ps.playing = true;
         }
 
-        public void Stop()
-        {
-            playing = false;
-            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>()) ps.playing = false;
-        }
-
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }

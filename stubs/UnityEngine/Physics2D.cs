@@ -73,25 +73,19 @@ namespace UnityEngine
 
         /// <summary>The other side's rigidbody object if it has one, else its collider's object (as in Unity).</summary>
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
         struct Contact
         {
             public Collider2D a;
@@ -224,8 +218,6 @@ namespace UnityEngine
                 if (t > distance || t >= bestT) continue;
                 bestT = t;
                 best.collider = c;
-                best.point = origin + d * t;
-                best.distance = t;
             }
             return best;
         }

@@ -5,8 +5,6 @@ namespace UnityEngine.Playables
 
     public class PlayableDirector : Behaviour
     {
-        public bool playOnAwake = true;
-
         public double time { get; set; }
 
         public PlayState state { get; private set; } = PlayState.Paused;
@@ -17,9 +15,7 @@ namespace UnityEngine.Playables
 
         public void Resume() { state = PlayState.Playing; }
 
-        public void Stop() { state = PlayState.Paused; time = 0; }
-
-        internal override void EngineAwake() { if (playOnAwake) Play(); }
+        internal override void EngineAwake() { Play(); }
 
         /// <summary>Called by Host.Frame with the scaled delta time (game-time update mode).</summary>
         internal void Advance(float deltaTime)

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
         public static int GetInt(string key, int defaultValue)
         {
             return values.TryGetValue(key, out int v) ? v : defaultValue;

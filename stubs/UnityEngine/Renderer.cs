@@ -25,7 +25,7 @@ namespace UnityEngine
 
         static readonly List<Renderer> visible = new List<Renderer>();
 
-        /// <summary>Once a frame: sends OnBecameVisible / OnBecameInvisible where that changed.</summary>
+        /// <summary>Once a frame: sends OnBecameVisible where that changed.</summary>
         internal static void UpdateVisibility()
         {
             Camera cam = Camera.main;
@@ -44,7 +44,6 @@ namespace UnityEngine
                 if (now.Contains(r)) continue;
                 visible.Remove(r);
                 r.isVisible = false;
-                if (r != null && r.gameObject.activeInHierarchy) Host.SendMessage(r.gameObject, "OnBecameInvisible", null);
             }
             foreach (Renderer r in now) {
                 if (visible.Contains(r)) continue;

@@ -11,7 +11,5 @@ namespace UnityEngine
         {
             return path != null && assets.TryGetValue(path, out Object asset) && asset != null ? asset : null;
         }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 }

@@ -5,14 +5,13 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         private readonly string _name;
         internal Scene(string name) { _name = name; }
         public string name { get { return _name ?? ""; } }
-        public bool IsValid() { return _name != null; }
     }
 
     public static class SceneManager

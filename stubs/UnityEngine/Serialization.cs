@@ -34,7 +34,7 @@ namespace UnityEngine
             if (t.IsValueType) return t.Namespace == "UnityEngine" || (t.Attributes & TypeAttributes.Serializable) != 0;
             if (t.IsAbstract) return false;
             if ((t.Attributes & TypeAttributes.Serializable) != 0) return true;
-            return t.Namespace == "UnityEngine" && (t.Name == "Gradient" || t.Name == "AnimationCurve" || t.Name == "GUIStyle" || t.Name == "RectOffset");
+            return false;
         }
 
         private static bool IsElementType(Type e)
@@ -83,18 +83,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Clones a GameObject hierarchy (or a component's GameObject, or a ScriptableObject).</summary>
-        internal static Object Instantiate(Object original, Transform parent, bool setPos, Vector3 pos, Quaternion rot, bool worldStays)
+        /// <summary>Clones a GameObject hierarchy.</summary>
+        internal static Object Instantiate(Object original, Transform parent, bool setPos, Vector3 pos, Quaternion rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            if (original is ScriptableObject so) {
-                Object copy = (Object)NewInstance(so.GetType());
-                CopyFields(so, copy, map, 0);
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
-            GameObject srcRoot = original as GameObject ?? ((Component)original).gameObject;
+            GameObject srcRoot = (GameObject)original;
             GameObject root = CreateShell(srcRoot, null, map);
             foreach (var pair in new List<KeyValuePair<Object, Object>>(map))
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
@@ -103,13 +97,13 @@ namespace UnityEngine
             if (setPos) {
                 rt.position = pos;
                 rt.rotation = rot;
-            } else if (ReferenceEquals(parent, null) || worldStays) {
+            } else if (ReferenceEquals(parent, null)) {
                 rt.position = srcRoot.transform.position;
                 rt.rotation = srcRoot.transform.rotation;
             }
             root.name = srcRoot.name + "(Clone)";
             root.SetActive(srcRoot.activeSelf);
-            return original is GameObject ? root : map[original];
+            return root;
         }
 
         private static GameObject CreateShell(GameObject src, Transform parent, Dictionary<Object, Object> map)

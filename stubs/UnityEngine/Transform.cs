@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         private Transform _parent;
@@ -30,12 +28,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale {
@@ -50,23 +42,15 @@ namespace UnityEngine
 
         public Vector3 up {
             get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.Euler(0f, 0f, (float)(Math.Atan2(-value.x, value.y) * 180.0 / Math.PI)); }
         }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Transform parent {
             get { return _parent; }
-            set { SetParent(value, true); }
         }
 
         public Transform root {
             get { Transform t = this; while (!ReferenceEquals(t._parent, null)) t = t._parent; return t; }
         }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -112,18 +96,7 @@ namespace UnityEngine
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
         internal virtual void CopyFrom(Transform other)
         {
@@ -139,8 +112,6 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
 
@@ -149,7 +120,6 @@ namespace UnityEngine
             base.CopyFrom(other);
             RectTransform r = (RectTransform)other;
             anchorMin = r.anchorMin; anchorMax = r.anchorMax; anchoredPosition = r.anchoredPosition;
-            sizeDelta = r.sizeDelta; pivot = r.pivot;
         }
     }
 }
