@@ -111,7 +111,7 @@ namespace SolveTec
                     counter++;
                     // if we are in the 2nd phase we measure the amonut of echinidaes we need to drop
                     // for that is echinidaeFirstPhaseDrop, so we are saving being wasteful
-                    if (currentPhase == Phase.Second && counter > echinidaeFirstPhaseDrop)
+                    if (currentPhase == Phase.Second && counter >= echinidaeFirstPhaseDrop)
                         break;
                 }
             }
@@ -234,6 +234,7 @@ namespace SolveTec
             animator.SetBool("IsOpen", true);            
 
             bubbles.SetActive(true);
+            OnFirstPhase.Invoke();
         }
 
         public void SecondPhase()
@@ -243,6 +244,7 @@ namespace SolveTec
             currentPhase = Phase.Second;            
             SoundManager.PlayRandomSfx(stoneWallSfx);
             StartCoroutine(GoInsideShell());
+            OnSecondPhase.Invoke();
         }
 
         public void ThirdPhase()
@@ -252,6 +254,7 @@ namespace SolveTec
             currentPhase = Phase.Third;
             SoundManager.PlayRandomSfx(stoneWallSfx);
             StartCoroutine(GoInsideShell());
+            OnThirdPhase.Invoke();
         }
 
         public void OnDeath()

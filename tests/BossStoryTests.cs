@@ -198,11 +198,15 @@ public class BossStoryTests : EngineTest {
         bossLife.obstacleDestroyedEffect = Effect<EffectParticle>("Rubble");
         d.pearlBody = Obj("Pearl", 0, 30).AddComponent<Rigidbody2D>();
         d.pearlPosition = d.pearlBody.transform;
-        var urchin = Obj("Urchin", -10, 0).AddComponent<Echinidae>();
-        urchin.body = urchin.gameObject.AddComponent<Rigidbody2D>();
-        urchin.body.isKinematic = true;
-        urchin.animator = urchin.gameObject.AddComponent<Animator>();
-        d.echinidaes = new List<Echinidae> { urchin };
+        d.echinidaes = new List<Echinidae>();
+        for (int i = 0; i < 2; i++) {
+            var urchin = Obj("Urchin", -10 - i, 0).AddComponent<Echinidae>();
+            urchin.body = urchin.gameObject.AddComponent<Rigidbody2D>();
+            urchin.body.isKinematic = true;
+            urchin.animator = urchin.gameObject.AddComponent<Animator>();
+            d.echinidaes.Add(urchin);
+        }
+        d.echinidaeFirstPhaseDrop = 1;
         var spawner = d.creatureSpawner = Obj("Spawner", 0, 40).AddComponent<CreatureSpawner>();
         spawner.creaturesToSpawn = new List<GameObject> { Prefab("Fish", false, typeof(Rigidbody2D)) };
         spawner.spawnTransforms = new List<Transform> { spawner.transform };
@@ -283,6 +287,8 @@ public class BossStoryTests : EngineTest {
     [Fact]
     public void Duartz_FirstHitStartsEncounter_IntroThenFirstPhase() {
         var d = Boss();
+        int phases = 0;
+        d.OnFirstPhase.AddListener(() => phases++);
         Hit(bossLife);
         Assert.True(d.encounterStarted && d.walls.activeSelf && !d.cover.activeSelf && d.tongueColliders[0].enabled);
         Assert.Same(d.backgroundMusic, Music);
@@ -292,7 +298,7 @@ public class BossStoryTests : EngineTest {
         Assert.False(d.creatureSpawner.isSpawning);
         Run(0.5f);
         Assert.Equal(1f, d.bossIntro.lifeBar.fillAmount);
-        Assert.True(d.creatureSpawner.isSpawning && d.bubbles.activeSelf && d.animator.GetBool("IsOpen"));
+        Assert.True(d.creatureSpawner.isSpawning && d.bubbles.activeSelf && d.animator.GetBool("IsOpen") && phases == 1);
         Run(0.5f);
         Assert.Contains(d.creatureSpawner.pools[0].pooledObjects, f => f.activeSelf);
         Assert.Empty(Host.Exceptions);
@@ -302,9 +308,11 @@ public class BossStoryTests : EngineTest {
     public void Duartz_SecondPhaseOnce_ShellDropsUrchin_SpitsSwallowedAtPlayer_LaysMines() {
         var d = BossInFirstPhase();
         var rock = Body("Rock", 0, -20);
+        int phases = 0;
+        d.OnSecondPhase.AddListener(() => phases++);
         Hit(bossLife);
         Hit(bossLife);
-        Assert.Equal(Phase.Second, d.currentPhase);
+        Assert.Equal((Phase.Second, 1), (d.currentPhase, phases));
         Assert.Equal(1, Logged("starting second phase"));
         Assert.Equal(9f / 12f, d.bossIntro.lifeBar.fillAmount, 3);
         Assert.True(!d.tongueColliders[0].enabled && !d.bubbles.activeSelf && !d.creatureSpawner.isSpawning && d.mouthCollider.enabled);
@@ -316,7 +324,7 @@ public class BossStoryTests : EngineTest {
         Run(0.3f);
         Assert.True(d.drain.activeSelf);
         Run(2);
-        Assert.True(!d.drain.activeSelf && rock.gameObject.activeSelf && !d.mouthCollider.enabled);
+        Assert.True(!d.drain.activeSelf && rock.gameObject.activeSelf && !d.mouthCollider.enabled && d.echinidaes[1].body.isKinematic);
         var aim = (Vector2)(d.player.transform.position - d.mouthCollider.transform.position).normalized;
         Assert.True(Vector2.Distance(rock.velocity, aim * d.spitForce) < 0.5f);
         Run(1);
@@ -333,8 +341,10 @@ public class BossStoryTests : EngineTest {
     public void Duartz_HitPastBothThresholds_ThirdPhase_SwallowedPlayerHurtAndSpatUp_TickingMines_ThenDeath() {
         var achievement = Ach(1);
         var d = BossInFirstPhase(achievement);
+        int phases = 0;
+        d.OnThirdPhase.AddListener(() => phases++);
         Hit(bossLife, 6);
-        Assert.Equal(Phase.Third, d.currentPhase);
+        Assert.Equal((Phase.Third, 1), (d.currentPhase, phases));
         Assert.Equal(0, Logged("starting second phase"));
         d.player.transform.position = d.mouthCollider.transform.position;
         Run(0.1f);
