@@ -288,7 +288,7 @@ namespace SolveTec
         /// Gives each unset inspector reference of the component a blank placeholder: a child object
         /// with the component the field wants, a blank sprite or clip, or an effect prefab.
         /// </summary>
-        public static void Fill(Component component)
+        public static T Fill<T>(T component) where T : Component
         {
             for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType) {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
@@ -301,6 +301,7 @@ namespace SolveTec
                     }
                 }
             }
+            return component;
         }
 
         static object Placeholder(Type type, GameObject owner, string name)
@@ -310,7 +311,8 @@ namespace SolveTec
             if (type == typeof(GameObject)) return Child(owner, name);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return Child(owner, name).transform;
             if (typeof(Effect).IsAssignableFrom(type)) return EffectPrefab(type, name);
-            if (type == typeof(Image) || typeof(TMP_Text).IsAssignableFrom(type) || type == typeof(AudioSource)
+            if (type == typeof(AchievementBadge)) return Fill(Child(owner, name).AddComponent<AchievementBadge>());
+            if (typeof(Graphic).IsAssignableFrom(type) || type == typeof(AudioSource)
                 || type == typeof(ParticleSystem) || type == typeof(SpriteRenderer)) {
                 return Child(owner, name).AddComponent(type);
             }

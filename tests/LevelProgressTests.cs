@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Com.LuisPedroFonseca.ProCamera2D;
 using DoozyUI;
 using TMPro;
@@ -10,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static SolveTec.Scenes;
 
 namespace SolveTec.Tests
 {
@@ -17,12 +17,10 @@ namespace SolveTec.Tests
     public class LevelProgressTests : EngineTest
     {
         const string Key = "Test Reef";
-        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
         readonly Level level = ScriptableObject.CreateInstance<Level>();
-        readonly Achievement richestFin = Ach("richestFin", AchievementType.Adapts, 99999), justInTime = Ach("justInTime", AchievementType.Time, 99999),
-            allthestarfish = Ach("allthestarfish", AchievementType.Adapts, 99);
+        readonly Achievement richestFin = NewAchievement("richestFin", AchievementType.Adapts, 99999), justInTime = NewAchievement("justInTime", AchievementType.Time, 99999),
+            allthestarfish = NewAchievement("allthestarfish", AchievementType.Adapts, 99);
         List<Achievement> extraAchievements = new List<Achievement>();
-        readonly List<GameObject> roots = new List<GameObject>();
         float levelTime = 60;
         Action extra;
         Player player;
@@ -35,7 +33,7 @@ namespace SolveTec.Tests
         public LevelProgressTests()
         {
             level.levelKey = Key;
-            level.achievement = Ach("reefSprint", AchievementType.Time, 30);
+            level.achievement = NewAchievement("reefSprint", AchievementType.Time, 30);
             LocalRepository.Instance.DeleteAll<LevelProgress>();
             LocalRepository.Instance.DeleteAll<AchievementProgress>();
         }
@@ -297,8 +295,8 @@ namespace SolveTec.Tests
 
         void RunResults()
         {
-            for (int i = 0; i < 1800 && !Field<bool>(hs, "timeHasPlayed"); i++) Host.Frame(1 / 60f);
-            Assert.True(Field<bool>(hs, "timeHasPlayed"));
+            for (int i = 0; i < 1800 && !Get<bool>(hs, "timeHasPlayed"); i++) Host.Frame(1 / 60f);
+            Assert.True(Get<bool>(hs, "timeHasPlayed"));
         }
 
         [Fact]
@@ -419,7 +417,7 @@ namespace SolveTec.Tests
         [Fact]
         public void AchievementManager_MapsSavedProgress_ListsInOrder_CountsClaimed_SavesOnStateChange()
         {
-            Achievement first = Ach("first", AchievementType.Find, 1), second = Ach("second", AchievementType.Find, 1), other = Ach("other", AchievementType.Size, 10);
+            Achievement first = NewAchievement("first", AchievementType.Find, 1), second = NewAchievement("second", AchievementType.Find, 1), other = NewAchievement("other", AchievementType.Size, 10);
             first.category = second.category = "Hunter";
             other.category = "Explorer";
             first.order = 2;
@@ -449,7 +447,7 @@ namespace SolveTec.Tests
             AchievementProgress row = repo.SearchFor<AchievementProgress>(a => a.key == "other").Single();
             Assert.Equal((10, true), (row.progress, row.isCompleted));
 
-            Ach("unknown", AchievementType.Size, 1).UpdateAchievement(5);
+            NewAchievement("unknown", AchievementType.Size, 1).UpdateAchievement(5);
             Assert.Empty(repo.SearchFor<AchievementProgress>(a => a.key == "unknown"));
         }
 
@@ -476,12 +474,12 @@ namespace SolveTec.Tests
 
         void Build()
         {
-            GameObject cam = Root("Main Camera", 0, "MainCamera");
+            GameObject cam = Root("Main Camera", tag: "MainCamera");
             cam.AddComponent<Camera>();
             cam.AddComponent<ProCamera2D>();
             cam.AddComponent<ProCamera2DNumericBoundaries>();
-            Root("Left Wall", -20, "LeftWall");
-            Root("Right Wall", 60, "RightWall");
+            Root("Left Wall", -20, tag: "LeftWall");
+            Root("Right Wall", 60, tag: "RightWall");
             Root("Game Manager").AddComponent<GameManager>();
             Root("Game Settings").AddComponent<GameSettings>();
             Root("Sound Manager").AddComponent<SoundManager>();
@@ -492,7 +490,7 @@ namespace SolveTec.Tests
             am.achievements = new List<Achievement> { richestFin, justInTime, allthestarfish, level.achievement }.Concat(extraAchievements).ToList();
             Fill(Root("Effect Manager").AddComponent<EffectManager>());
 
-            GameObject fish = Root("Player", 0, "Player");
+            GameObject fish = Root("Player", tag: "Player");
             fish.AddComponent<Rigidbody2D>();
             fish.AddComponent<CircleCollider2D>();
             fish.AddComponent<Animator>();
@@ -508,7 +506,7 @@ namespace SolveTec.Tests
             lm = Root("Level Manager").AddComponent<LevelManager>();
             lm.level = level;
             lm.player = player;
-            typeof(LevelManager).GetField("levelTime", All).SetValue(lm, levelTime);
+            Set(lm, "levelTime", levelTime);
 
             GameObject gui = Root("Player GUI");
             Fill(Child(gui, "Time").AddComponent<TimeLeftGUI>());
@@ -520,25 +518,7 @@ namespace SolveTec.Tests
             record = Fill(Child(gui, "Record").AddComponent<RecordPanel>());
             hs = Fill(Child(gui, "Highscore Panel").AddComponent<HighscoreGUI>());
             extra?.Invoke();
-            foreach (GameObject go in roots) go.SetActive(true);
-            roots.Clear();
-        }
-
-        GameObject Root(string name, float x = 0, string tag = null)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.position = new Vector3(x, 0, 0);
-            if (tag != null) go.tag = tag;
-            roots.Add(go);
-            return go;
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
+            Activate();
         }
 
         /// <summary>A trigger root (radius 0.5) carrying T.</summary>
@@ -555,52 +535,6 @@ namespace SolveTec.Tests
             (who ?? player.transform).position = new Vector3(x, 0, 0);
             Run(0.05f);
         }
-
-        /// <summary>Gives unset inspector references blank placeholders.</summary>
-        static T Fill<T>(T c) where T : Component
-        {
-            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
-                foreach (FieldInfo f in t.GetFields(All)) {
-                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as Object != null) continue;
-                    Type ft = f.FieldType;
-                    object v = null;
-                    if (ft == typeof(GameObject)) v = Child(c.gameObject, f.Name);
-                    else if (ft == typeof(Transform) || ft == typeof(RectTransform)) v = Child(c.gameObject, f.Name).transform;
-                    else if (typeof(Effect).IsAssignableFrom(ft)) v = Prefab(ft, f.Name);
-                    else if (typeof(Graphic).IsAssignableFrom(ft) || typeof(TMP_Text).IsAssignableFrom(ft) || ft == typeof(AudioSource)
-                        || ft == typeof(ParticleSystem) || ft == typeof(SpriteRenderer) || ft == typeof(AchievementBadge))
-                        v = Child(c.gameObject, f.Name).AddComponent(ft);
-                    if (v is AchievementBadge b) Fill(b);
-                    if (v != null) f.SetValue(c, v);
-                }
-            }
-            return c;
-        }
-
-        static Effect Prefab(Type type, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            Effect e = (Effect)go.AddComponent(type);
-            if (e is EffectParticle) go.AddComponent<ParticleSystem>();
-            e.cgName = name;
-            e.displayDuration = e is EffectLabel ? 2f : 1f;
-            if (!(e is EffectEmoji)) Fill(e);
-            Host.MakePrefab(go);
-            return e;
-        }
-
-        static Achievement Ach(string key, AchievementType type, int until)
-        {
-            Achievement a = ScriptableObject.CreateInstance<Achievement>();
-            a.name = a.key = key;
-            a.type = type;
-            a.untilComplete = until;
-            a.scoreReward = 10;
-            return a;
-        }
-
-        static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, All).GetValue(o); }
 
         static T[] Live<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 

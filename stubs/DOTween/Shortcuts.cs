@@ -105,16 +105,16 @@ namespace DG.Tweening {
             });
         }
 
-        // ---- UI Image ----
+        // ---- UI graphics: Image and the TextMeshPro texts ----
 
-        public static Tweener DOFade(this Image target, float endValue, float duration) {
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) {
             return To(target, duration, () => {
                 float s = target.color.a;
                 return p => target.color = WithAlpha(target.color, Lerp(s, endValue, p));
             });
         }
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration) {
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration) {
             return To(target, duration, () => {
                 Color s = target.color;
                 return p => target.color = Lerp(s, endValue, p);
@@ -138,20 +138,6 @@ namespace DG.Tweening {
         }
 
         // ---- TextMeshPro texts ----
-
-        public static Tweener DOFade(this TMP_Text target, float endValue, float duration) {
-            return To(target, duration, () => {
-                float s = target.color.a;
-                return p => target.color = WithAlpha(target.color, Lerp(s, endValue, p));
-            });
-        }
-
-        public static Tweener DOColor(this TMP_Text target, Color endValue, float duration) {
-            return To(target, duration, () => {
-                Color s = target.color;
-                return p => target.color = Lerp(s, endValue, p);
-            });
-        }
 
         public static Tweener DOFontSize(this TMP_Text target, float endValue, float duration) {
             return To(target, duration, () => {
