@@ -22,7 +22,7 @@ Console.WriteLine($"Loaded \"{SceneManager.GetActiveScene().name}\", state {Game
 Host.Run(0.5f);
 
 // Hold the stick to the right: the fish swims into the crab, over the pearl and into the goal.
-CreatureLife crab = Object.FindObjectOfType<CreatureLife>();
+CreatureLife crab = Object.FindObjectsOfType<CreatureLife>().First(c => !(c is PlayerLife));
 Collectable pearl = Object.FindObjectOfType<Collectable>();
 Object.FindObjectOfType<TouchJoystick>().vector = Vector2.right;
 CF2Input.SetMouseButton(0, true);

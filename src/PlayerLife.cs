@@ -1,23 +1,11 @@
-using UnityEngine;
-
 namespace SolveTec {
     /// <summary>
-    /// The player's life: hits knock the fish back, blink it and sound as CreatureLife does; at
+    /// The player's life: hits knock the fish back, blink it and sound as for any creature; at
     /// zero the game is over and the fish stays in place.
     /// </summary>
-    public class PlayerLife : Destructible {
+    public class PlayerLife : CreatureLife {
         public delegate void PlayerLifeChanged(float life);
         public static event PlayerLifeChanged OnPlayerLifeChanged;
-
-        [HideInInspector]
-        public Rigidbody2D cRigidbody2D;
-
-        public DamageEffect.DamageEffectScript damageEffect;
-
-        void Awake() {
-            cRigidbody2D = GetComponent<Rigidbody2D>();
-            cTransform = GetComponent<Transform>();
-        }
 
         /// <summary>
         /// Every change is announced, whether from a hit, a pickup or a level up.
@@ -29,26 +17,6 @@ namespace SolveTec {
                 if (OnPlayerLifeChanged != null) {
                     OnPlayerLifeChanged(value);
                 }
-            }
-        }
-
-        protected override void DamageTaken(Attack attack) {
-            Vector2 pushDir = cTransform.position - attack.transform.position;
-
-            if (cRigidbody2D != null) {
-                cRigidbody2D.AddForce(pushDir.normalized * cRigidbody2D.mass * 25, ForceMode2D.Impulse);
-            }
-
-            if (damageEffect != null) {
-                damageEffect.Blink(0, damageInterval);
-            }
-
-            if (OnAttacked != null) {
-                OnAttacked.Invoke(attack);
-            }
-
-            if (damagedSfx != null) {
-                SoundManager.PlayRandomSfx(damagedSfx);
             }
         }
 
