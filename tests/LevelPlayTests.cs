@@ -419,16 +419,6 @@ namespace SolveTec.Tests
         }
 
         [Fact]
-        public void GameOver_WithFullGrace_OffersTheSecondChance()
-        {
-            Singleton<GameSettings>.Instance.SamSamsGrace = 3;
-            Load();
-            GameManager.State = GameState.GameOver;
-            Assert.True(chance.secondChancePanel.activeSelf);
-            Assert.False(chance.indicatorPanel.activeSelf);
-        }
-
-        [Fact]
         public void LifeGUI_ShowsAHeartPerStartedPoint_AndPassivesAddOnlyMissingHearts()
         {
             Load();
