@@ -55,6 +55,10 @@ namespace SolveTec {
         }
 
         public void LoadAchievements() {
+            // Progress still pending from the last scene is saved before the list is replaced.
+            if (updatedProgress != null) {
+                LocalRepository.Instance.UpdateAll(updatedProgress);
+            }
             // Created before the null check, so callers can always add to the list and read the
             // map, even when it is empty.
             updatedProgress = new List<AchievementProgress>();

@@ -13,7 +13,9 @@ namespace SolveTec
             // set when the object becomes active.
             trail.displayDuration = duration;
            
-            // A zero local position puts the trail at the parent's origin.
+            // The pooled copy may still hang under an earlier scene's parent; a zero local
+            // position then puts the trail at the given parent's origin.
+            effect.transform.SetParent(parent);
             effect.transform.localPosition = new Vector3(0, 0);
 
             effect.SetActive(true);

@@ -17,6 +17,10 @@ namespace SolveTec
             // Subscribed in Start, so completions raised before this object starts are not shown.
             Quest.OnQuestCompleted += QuestCompleteEffect;
         }
+        void OnDestroy()
+        {
+            Quest.OnQuestCompleted -= QuestCompleteEffect;
+        }
         public void QuestCompleteEffect(Quest qb)
         {
             container.SetActive(true);

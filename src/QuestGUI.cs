@@ -61,8 +61,10 @@ namespace SolveTec
 
         public void UpdateQuestUI(Quest qb)
         {
-            if (this.questNumber == qb.questNumber)
+            // A completed quest keeps its "Completed!" text.
+            if (this.questNumber == qb.questNumber && !qb.IsCompleted)
             {
+                todoUI.text = qb.QuestStatus();
             }
         }
 

@@ -31,7 +31,6 @@ namespace SolveTec
         {
             if (gameManagerEvents)
             {
-                // Only subscribed here; this class never unsubscribes.
                 GameManager.OnStateChanged += OnStateChanged;
             }
 
@@ -40,6 +39,11 @@ namespace SolveTec
 
             if (player == null)
                 player = FindObjectOfType<Player>();
+        }
+
+        private void OnDestroy()
+        {
+            GameManager.OnStateChanged -= OnStateChanged;
         }
 
         private void OnCollisionEnter2D(Collision2D collision)

@@ -570,8 +570,6 @@ public class BossStoryTests : EngineTest {
         Assert.Equal(1, opened);
         Assert.True(!wall.body.isKinematic && wall.openEffects.activeSelf);
         Assert.Contains(wall.crumbleSFX, SoundManager.Instance.sfxSource.oneShots);
-        GameManager.OnStateChanged -= wall.OnStateChanged;
-        GameManager.OnStateChanged -= other.OnStateChanged;
         Assert.Empty(Host.Exceptions);
     }
 

@@ -206,6 +206,7 @@ namespace SolveTec.Tests
                 eat.untilComplete = 1;
                 eliminate = quests.AddComponent<QuestEliminate>();
                 eliminate.untilComplete = 2;
+                eliminate.questNumber = 1;
                 enemy = Root("Eel", 40).AddComponent<Attack>();
                 enemy.attackType = DamageType.Bite;
                 crab = Prey(10, 3);
@@ -223,6 +224,7 @@ namespace SolveTec.Tests
             Hit(crab, enemy);
             Assert.Equal(0f, eat.Progress);
             Assert.Equal(1f, eliminate.Progress);
+            Assert.Equal("1 / 2", questGui.todoUI.text);
             Assert.False(eliminate.IsCompleted);
 
             Hit(shrimp, player.biteAttack);
@@ -279,12 +281,13 @@ namespace SolveTec.Tests
         // ---- 10. Finish a level ----
 
         /// <summary>Quest 1 done, 20 eaten, then the goal; returns the expected total.</summary>
-        int FinishRun(float before = 0)
+        int FinishRun(float before = 0, Action more = null)
         {
             Load(() => {
                 QuestArea area = Trigger<QuestArea>(10);
                 area.questNumber = 1;
                 Trigger<GoalArea>(40);
+                more?.Invoke();
             });
             SwimTo(10);
             player.AddScore(20);
@@ -343,6 +346,32 @@ namespace SolveTec.Tests
             Assert.Equal(("+0", "00:00.00"), (hs.sumScoreText.text, hs.sumTimeText.text));
             LevelProgress saved = LocalRepository.Instance.GetAll<LevelProgress>().Single();
             Assert.Equal((500, 0.1f, 3, 2f, true), (saved.bestScore, saved.bestTime, saved.stars, saved.size, saved.isCompleted));
+        }
+
+        [Fact]
+        public void PlayedAgain_TheBetterRunIsSaved_TheTrailFollowsTheNewFish_OldBannerAndWallStayStill()
+        {
+            List<QuestWall> walls = new List<QuestWall>();
+            Action more = () => {
+                Trigger<Speedup>(10).duration = 10;
+                QuestWall wall = Fill(Root("Wall", 30).AddComponent<QuestWall>());
+                wall.gameManagerEvents = true;
+                wall.spriteRenderers = new List<SpriteRenderer>();
+                walls.Add(wall);
+            };
+            FinishRun(5, more);
+            QuestComplete oldBanner = banner;
+            oldBanner.questName.text = "old";
+            int total = FinishRun(0, more);
+            Assert.Equal("old", oldBanner.questName.text);
+            Assert.Contains(Live<EffectTrail>(), t => t.transform.parent == player.transform);
+
+            Singleton<GameManager>.Instance.RestartLevel();
+            Run(0.1f);
+            Assert.Equal(total, LocalRepository.Instance.SearchFor<AchievementProgress>(a => a.key == "richestFin").Single().progress);
+            GameManager.State = GameState.Paused;
+            Assert.Equal(new[] { true, true, false }, walls.Select(w => w.isLocked));
+            Assert.Empty(Host.Exceptions);
         }
 
         [Theory]
