@@ -11,26 +11,20 @@ namespace SolveTec {
         private static LocalRepository instance;
 
         private readonly SQLite4Unity3d.SQLiteConnection connection;
-        private readonly string databasePath;
 
         /// <summary>
-        /// Opened on first use, and opened again when persistentDataPath has changed since.
+        /// Opened on first use.
         /// </summary>
         public static LocalRepository Instance {
             get {
-                string path = System.IO.Path.Combine(Application.persistentDataPath, "game.db");
-                if (instance == null || instance.databasePath != path) {
-                    if (instance != null) {
-                        instance.connection.Close();
-                    }
-                    instance = new LocalRepository(path);
+                if (instance == null) {
+                    instance = new LocalRepository(System.IO.Path.Combine(Application.persistentDataPath, "game.db"));
                 }
                 return instance;
             }
         }
 
         private LocalRepository(string path) {
-            databasePath = path;
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             connection = new SQLite4Unity3d.SQLiteConnection(path);
             connection.CreateTable<LevelProgress>();

@@ -9,7 +9,7 @@ using Xunit;
 namespace SolveTec.Tests
 {
     /// <summary>
-    /// Base of every test: a reset engine, and one temporary persistentDataPath for the run.
+    /// Base of every test: a reset engine and an empty save, in one temporary persistentDataPath for the run.
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
@@ -20,6 +20,14 @@ namespace SolveTec.Tests
             Directory.CreateDirectory(dataPath);
             Reset();
             Host.SetPersistentDataPath(dataPath);
+            // Each test starts unpaid and from an empty save: no settings, no saved rows.
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Save();
+            _ = PlayerStats.PassiveStatList;
+            PlayerStats.RemoveAllPassiveStat();
+            LocalRepository.Instance.DeleteAll<LevelProgress>();
+            LocalRepository.Instance.DeleteAll<AchievementProgress>();
+            LocalRepository.Instance.DeleteAll<Highscore>();
         }
 
         public virtual void Dispose()

@@ -23,7 +23,7 @@ namespace SolveTec.Tests
         Image sizeIcon;
         LifeGUI lifeGUI;
         ShowSecondChance chance;
-        string levelKey = "lp-" + System.Guid.NewGuid().ToString("N");
+        const string levelKey = "Test Level";
 
         // ---- scene ----
 
@@ -131,8 +131,6 @@ namespace SolveTec.Tests
 
         void Load()
         {
-            _ = PlayerStats.PassiveStatList;
-            PlayerStats.RemoveAllPassiveStat();
             GameManager.State = GameState.Ready;
             Time.timeScale = 0;
             Host.RegisterScene("Level", Build);
@@ -178,15 +176,11 @@ namespace SolveTec.Tests
         {
             var old = new LevelProgress { levelKey = levelKey, bestScore = 42, bestTime = 30 };
             if (saved) LocalRepository.Instance.Insert(old);
-            try {
-                Load();
-                Assert.Equal(saved ? 42 : 0, lm.recordScore);
-                Assert.Equal(saved ? 30f : 0f, lm.recordTime);
-                Assert.Equal(!saved, lm.isNewProgress);
-                Assert.Equal(levelKey, LevelManager.levelProgress.levelKey);
-            } finally {
-                if (saved) LocalRepository.Instance.Delete(old);
-            }
+            Load();
+            Assert.Equal(saved ? 42 : 0, lm.recordScore);
+            Assert.Equal(saved ? 30f : 0f, lm.recordTime);
+            Assert.Equal(!saved, lm.isNewProgress);
+            Assert.Equal(levelKey, LevelManager.levelProgress.levelKey);
             Assert.Equal(1, lm.quest1.questNumber);
             Assert.Null(lm.quest2);
             Assert.Equal(3, lm.quest3.questNumber);

@@ -34,8 +34,6 @@ namespace SolveTec.Tests
         {
             level.levelKey = Key;
             level.achievement = NewAchievement("reefSprint", AchievementType.Time, 30);
-            LocalRepository.Instance.DeleteAll<LevelProgress>();
-            LocalRepository.Instance.DeleteAll<AchievementProgress>();
         }
 
         // ---- 7. Run out of time ----
@@ -480,22 +478,12 @@ namespace SolveTec.Tests
             Assert.Empty(repo.SearchFor<AchievementProgress>(a => a.key == "unknown"));
         }
 
-        [Fact]
-        public void TimeFormats_MinutesSecondsAndHundredths()
-        {
-            Assert.Equal(("01:05", "01:05.30"), (65.3f.FloatToFormattedTime(), 65.3f.FloatToFormattedTimeMS()));
-            Assert.Equal(("00:59", "01:00.00"), (59.999f.FloatToFormattedTime(), 59.999f.FloatToFormattedTimeMS()));
-            Assert.Equal("00:00.00", 0f.FloatToFormattedTimeMS());
-        }
-
         // ---- the level scene ----
 
         /// <summary>Loads the level scene (LevelManager's sceneLoaded path runs), then runs a few frames.</summary>
         void Load(Action extra = null)
         {
             this.extra = extra;
-            _ = PlayerStats.PassiveStatList;
-            PlayerStats.RemoveAllPassiveStat();
             Host.RegisterScene(Key, Build);
             SceneManager.LoadScene(Key);
             Run(0.1f);

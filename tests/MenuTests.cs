@@ -14,14 +14,8 @@ namespace SolveTec.Tests
     // Issue 8: upgrades, settings, level map, ads and rewards, skill orbs.
     public class MenuTests : EngineTest
     {
-        // The save file and database outlive a test: each starts from an empty save.
         public MenuTests()
         {
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs.Save();
-            LocalRepository.Instance.DeleteAll<LevelProgress>();
-            _ = PlayerStats.PassiveStatList;
-            PlayerStats.RemoveAllPassiveStat();
             ButtonController.mapIsLocked = false;
         }
 

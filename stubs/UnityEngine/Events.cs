@@ -12,6 +12,8 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        // Listeners added at run time are not serialized: a clone starts without them.
+        [NonSerialized]
         internal List<Delegate> listeners = new List<Delegate>();
 
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }

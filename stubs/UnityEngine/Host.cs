@@ -83,9 +83,6 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Registers an asset that Resources.Load(path) returns.</summary>
-        public static void RegisterResource(string path, Object asset) { Resources.assets[path] = asset; }
-
         /// <summary>Sets the value RemoteSettings.GetInt(key, ...) returns.</summary>
         public static void SetRemoteSetting(string key, int value) { RemoteSettings.values[key] = value; }
 
@@ -93,7 +90,7 @@ namespace UnityEngine
         public static void SetPersistentDataPath(string path) { Application.SetPersistentDataPath(path); }
 
         /// <summary>Destroys every object (scene objects get OnDisable/OnDestroy), and resets time, scenes,
-        /// PlayerPrefs in memory, analytics records, resources, remote settings, logs and physics state.</summary>
+        /// PlayerPrefs in memory, analytics records, remote settings, logs and physics state.</summary>
         public static void Reset()
         {
             inFrame = false;
@@ -113,7 +110,6 @@ namespace UnityEngine
             fixedAccumulator = 0f;
             SceneManager.Reset();
             PlayerPrefs.Reset();
-            Resources.assets.Clear();
             RemoteSettings.values.Clear();
             AnalyticsEvents.Clear();
             Physics2D.ResetState();

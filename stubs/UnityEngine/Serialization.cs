@@ -134,7 +134,7 @@ namespace UnityEngine
                 if (IsCoreBase(t)) continue;
                 bool script = IsScriptType(t);
                 foreach (FieldInfo f in t.GetFields(Declared)) {
-                    if (f.IsLiteral || (script && !IsSerializedField(f))) continue;
+                    if (f.IsLiteral || f.IsNotSerialized || (script && !IsSerializedField(f))) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
                 }
             }
@@ -146,7 +146,6 @@ namespace UnityEngine
             if (v is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || t.IsValueType || v is string) return v;
-            if (v is Delegate d) return RemapDelegate(d, map);
             if (v is Array a) {
                 Array n = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++) n.SetValue(CloneValue(a.GetValue(i), map, depth), i);
@@ -164,19 +163,6 @@ namespace UnityEngine
                 return n;
             }
             return v;
-        }
-
-        /// <summary>Listeners whose target is inside the cloned hierarchy are pointed at the clone's counterpart.</summary>
-        private static Delegate RemapDelegate(Delegate d, Dictionary<Object, Object> map)
-        {
-            Delegate result = null;
-            foreach (Delegate part in d.GetInvocationList()) {
-                Delegate p = part;
-                if (part.Target is Object target && map.TryGetValue(target, out Object mapped))
-                    p = Delegate.CreateDelegate(part.GetType(), mapped, part.Method);
-                result = Delegate.Combine(result, p);
-            }
-            return result;
         }
     }
 }
