@@ -71,6 +71,7 @@ namespace SolveTec
             GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<ProCamera2D>();
+            camera.AddComponent<ProCamera2DShake>();
             ProCamera2DNumericBoundaries bounds = camera.AddComponent<ProCamera2DNumericBoundaries>();
             bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
             Root("Left Wall", -20, 0, "LeftWall");
@@ -86,6 +87,7 @@ namespace SolveTec
 
             // The fish, its mouth (the bite attack) and the points its effects attach to.
             GameObject fish = Root("Player", 0, 0, "Player");
+            fish.layer = LayerMask.NameToLayer("Player");
             Rigidbody2D body = fish.AddComponent<Rigidbody2D>();
             body.drag = 1f;
             fish.AddComponent<CircleCollider2D>().radius = 0.5f;
@@ -93,6 +95,7 @@ namespace SolveTec
             PlayerLife life = fish.AddComponent<PlayerLife>();
             life.MaxLife = 3;
             life.Life = 3;
+            life.armorType = DamageType.Bite;
             Player player = fish.AddComponent<Player>();
             player.movementSpeed.baseValue = 60;
             player.rotateSpeed.baseValue = 100;
@@ -110,8 +113,13 @@ namespace SolveTec
             CircleCollider2D bite = mouth.AddComponent<CircleCollider2D>();
             bite.radius = 0.3f;
             bite.isTrigger = true;
+            // The spin attack, which the Attack upgrade strengthens; no script in the project starts
+            // a spin, so it has no collider.
+            player.spinAttack = Child(fish, "Spin").AddComponent<BiteAttack>();
+            player.spinAttack.attackType = DamageType.Spin;
             InputController input = fish.AddComponent<InputController>();
             input.player = player;
+            player.inputController = input;
 
             // Quest 1: eat the crab; quest 2: find the pearl.
             GameObject questHolder = Root("Quests");
