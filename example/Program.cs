@@ -21,13 +21,19 @@ RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelKey, 5);
 Console.WriteLine($"Loaded \"{SceneManager.GetActiveScene().name}\", state {GameManager.State}");
 Host.Run(0.5f);
 
-// Hold the stick to the right: the fish swims into the crab, over the pearl and into the goal.
+// Hold the stick to the right: the fish swims into the crab, which comes for it, past the
+// sardine, which flees, over the pearl and into the goal.
 CreatureLife crab = Object.FindObjectsOfType<CreatureLife>().First(c => !(c is PlayerLife));
+CreatureAI crabAI = crab.GetComponent<CreatureAI>(), sardine = Object.FindObjectsOfType<CreatureAI>().First(c => c.name == "Sardine");
 Collectable pearl = Object.FindObjectOfType<Collectable>();
 Object.FindObjectOfType<TouchJoystick>().vector = Vector2.right;
 CF2Input.SetMouseButton(0, true);
+RunUntil(() => crab == null || crabAI.GetState() != CreatureState.Idle, 10);
+Console.WriteLine($"Crab: {crabAI.GetState()}");
 RunUntil(() => crab == null, 10);
 Console.WriteLine($"Crab eaten: {crab == null}; score {Find<ScoreGUI>().scoreText.text}");
+RunUntil(() => sardine.GetState() != CreatureState.Idle, 10);
+Console.WriteLine($"Sardine: {sardine.GetState()}");
 RunUntil(() => !pearl.gameObject.activeSelf, 10);
 Console.WriteLine($"Pearl collected: {!pearl.gameObject.activeSelf}");
 RunUntil(() => GameManager.State == GameState.LevelCompleted, 20);

@@ -65,7 +65,7 @@ namespace SolveTec
             Activate();
         }
 
-        /// <summary>The level: walls, camera, the fish, a crab, a pearl, two quests, the goal and the GUI.</summary>
+        /// <summary>The level: walls, camera, the fish, a crab, a sardine, a pearl, two quests, the goal and the GUI.</summary>
         public static void BuildLevel()
         {
             GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
@@ -143,6 +143,13 @@ namespace SolveTec
             prey.scorePoints = 10;
             prey.creatureDeathEffect = (EffectCreatureDeath)EffectPrefab(typeof(EffectCreatureDeath), "creatureDeath");
             prey.OnDestroyed.AddListener(eat.OnTargetDestroyed);
+            NewCreature(crab, 8, 5).seekingBehavior = Behaviour<SeekingBehaviour>(crab);
+
+            // A sardine above the way to the goal, which sees the fish pass and flees.
+            GameObject sardine = Root("Sardine", 12, 2);
+            sardine.AddComponent<Rigidbody2D>();
+            sardine.AddComponent<CircleCollider2D>().radius = 0.25f;
+            NewCreature(sardine, 3, 5).fleeingBehavior = Behaviour<FleeingBehaviour>(sardine);
 
             Collectable pearl = Root("Pearl", 10, 0).AddComponent<Collectable>();
             pearl.type = CollectableType.Item;
@@ -199,6 +206,33 @@ namespace SolveTec
             Root("Game Manager").AddComponent<GameManager>();
             Root("Game Settings").AddComponent<GameSettings>();
             Root("Sound Manager").AddComponent<SoundManager>();
+        }
+
+        /// <summary>
+        /// Makes the object a creature on the Creature layer that faces the fish (-x), sees 90 degrees
+        /// up to viewRadius (+2 for its scale) and idles, acting every half second.
+        /// </summary>
+        static CreatureAI NewCreature(GameObject go, float viewRadius, float speed)
+        {
+            go.layer = LayerMask.NameToLayer("Creature");
+            go.transform.rotation = Quaternion.Euler(0, 0, 180);
+            go.AddComponent<Animator>();
+            CreatureAI ai = go.AddComponent<CreatureAI>();
+            ai.movementSpeed.baseValue = speed;
+            ai.rotateSpeed.baseValue = 1;
+            ai.viewRadius = viewRadius;
+            ai.viewAngle = 90;
+            ai.obstacleRange = 2;
+            ai.deActivateCreature = false;
+            ai.idleBehavior = ai.activeBehavior = Behaviour<IdleBehaviour>(go);
+            return ai;
+        }
+
+        static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
+        {
+            T behaviour = go.AddComponent<T>();
+            behaviour.actionRangeInterval = new MinMaxRange { rangeStart = 0.5f, rangeEnd = 0.5f };
+            return behaviour;
         }
 
         /// <summary>A root object of the scene being built, inactive until Activate.</summary>
