@@ -1,23 +1,16 @@
 using System;
 using System.Linq;
-using Assets.Plugins.SmartLevelsMap.Scripts;
 using ControlFreak2;
 using SolveTec;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
+using static SolveTec.Scenes;
 
 // The start: what Unity and a player would do. The store and the settings stay in the default
 // Application.persistentDataPath, so a second run shows this run's record.
-Scenes.Register();
-SceneManager.LoadScene(Scenes.HomeScene);
-Host.Run(0.5f);
-
-// On the map, the player taps the level, then Play, which loads the level scene.
-LevelsMap.levelKeyMap[Scenes.LevelKey].OnMouseUpAsButton();
-Object.FindObjectOfType<PlayOnClick>().OnPlayClicked();
-RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelKey, 5);
+Scenes.StartLevel();
 Console.WriteLine($"Loaded \"{SceneManager.GetActiveScene().name}\", state {GameManager.State}");
 Host.Run(0.5f);
 
@@ -60,13 +53,6 @@ Console.WriteLine($"Record panel at the start: {(record.gameObject.activeSelf ? 
 LevelProgress saved = LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == Scenes.LevelKey).First();
 Console.WriteLine($"Saved best: score {saved.bestScore}, time {saved.bestTime.FloatToFormattedTimeMS()}, stars {saved.stars}");
 Console.WriteLine($"Data kept in {Application.persistentDataPath}");
-
-static void RunUntil(Func<bool> done, float seconds)
-{
-    for (float t = 0; t < seconds && !done(); t += 1 / 60f) {
-        Host.Frame(1 / 60f);
-    }
-}
 
 static T Find<T>() where T : Object
 {

@@ -7,6 +7,7 @@ using ControlFreak2;
 using DoozyUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -43,6 +44,29 @@ namespace SolveTec
             caveEntrance.spriteIcon = BlankSprite();
             Host.RegisterScene(HomeScene, BuildHome);
             Host.RegisterScene(LevelKey, BuildLevel);
+        }
+
+        /// <summary>
+        /// The start, as Unity and a player make it: the map loads, the player taps the level, then
+        /// Play, which loads the level scene. Returns once it is loaded.
+        /// </summary>
+        public static void StartLevel()
+        {
+            Register();
+            SceneManager.LoadScene(HomeScene);
+            Host.Run(0.5f);
+            LevelsMap.levelKeyMap[LevelKey].OnMouseUpAsButton();
+            Object.FindObjectOfType<PlayOnClick>().OnPlayClicked();
+            RunUntil(() => SceneManager.GetActiveScene().name == LevelKey, 5);
+        }
+
+        /// <summary>Runs frames of 1/60 s until done, for at most the given seconds.</summary>
+        public static void RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0; t < seconds && !done(); t += 1 / 60f)
+            {
+                Host.Frame(1 / 60f);
+            }
         }
 
         /// <summary>The level map: one map level and the Play button.</summary>
