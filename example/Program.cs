@@ -1,33 +1,32 @@
 using System;
 using System.Linq;
-using Assets.Plugins.SmartLevelsMap.Scripts;
 using ControlFreak2;
 using SolveTec;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
+using static SolveTec.Scenes;
 
 // The start: what Unity and a player would do. The store and the settings stay in the default
 // Application.persistentDataPath, so a second run shows this run's record.
-Scenes.Register();
-SceneManager.LoadScene(Scenes.HomeScene);
-Host.Run(0.5f);
-
-// On the map, the player taps the level, then Play, which loads the level scene.
-LevelsMap.levelKeyMap[Scenes.LevelKey].OnMouseUpAsButton();
-Object.FindObjectOfType<PlayOnClick>().OnPlayClicked();
-RunUntil(() => SceneManager.GetActiveScene().name == Scenes.LevelKey, 5);
+Scenes.StartLevel();
 Console.WriteLine($"Loaded \"{SceneManager.GetActiveScene().name}\", state {GameManager.State}");
 Host.Run(0.5f);
 
-// Hold the stick to the right: the fish swims into the crab, over the pearl and into the goal.
+// Hold the stick to the right: the fish swims into the crab, which comes for it, past the
+// sardine, which flees, over the pearl and into the goal.
 CreatureLife crab = Object.FindObjectsOfType<CreatureLife>().First(c => !(c is PlayerLife));
+CreatureAI crabAI = crab.GetComponent<CreatureAI>(), sardine = Object.FindObjectsOfType<CreatureAI>().First(c => c.name == "Sardine");
 Collectable pearl = Object.FindObjectOfType<Collectable>();
 Object.FindObjectOfType<TouchJoystick>().vector = Vector2.right;
 CF2Input.SetMouseButton(0, true);
+RunUntil(() => crab == null || crabAI.GetState() != CreatureState.Idle, 10);
+Console.WriteLine($"Crab: {crabAI.GetState()}");
 RunUntil(() => crab == null, 10);
 Console.WriteLine($"Crab eaten: {crab == null}; score {Find<ScoreGUI>().scoreText.text}");
+RunUntil(() => sardine.GetState() != CreatureState.Idle, 10);
+Console.WriteLine($"Sardine: {sardine.GetState()}");
 RunUntil(() => !pearl.gameObject.activeSelf, 10);
 Console.WriteLine($"Pearl collected: {!pearl.gameObject.activeSelf}");
 RunUntil(() => GameManager.State == GameState.LevelCompleted, 20);
@@ -54,13 +53,6 @@ Console.WriteLine($"Record panel at the start: {(record.gameObject.activeSelf ? 
 LevelProgress saved = LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == Scenes.LevelKey).First();
 Console.WriteLine($"Saved best: score {saved.bestScore}, time {saved.bestTime.FloatToFormattedTimeMS()}, stars {saved.stars}");
 Console.WriteLine($"Data kept in {Application.persistentDataPath}");
-
-static void RunUntil(Func<bool> done, float seconds)
-{
-    for (float t = 0; t < seconds && !done(); t += 1 / 60f) {
-        Host.Frame(1 / 60f);
-    }
-}
 
 static T Find<T>() where T : Object
 {

@@ -7,6 +7,7 @@ using ControlFreak2;
 using DoozyUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -45,6 +46,29 @@ namespace SolveTec
             Host.RegisterScene(LevelKey, BuildLevel);
         }
 
+        /// <summary>
+        /// The start, as Unity and a player make it: the map loads, the player taps the level, then
+        /// Play, which loads the level scene. Returns once it is loaded.
+        /// </summary>
+        public static void StartLevel()
+        {
+            Register();
+            SceneManager.LoadScene(HomeScene);
+            Host.Run(0.5f);
+            LevelsMap.levelKeyMap[LevelKey].OnMouseUpAsButton();
+            Object.FindObjectOfType<PlayOnClick>().OnPlayClicked();
+            RunUntil(() => SceneManager.GetActiveScene().name == LevelKey, 5);
+        }
+
+        /// <summary>Runs frames of 1/60 s until done, for at most the given seconds.</summary>
+        public static void RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0; t < seconds && !done(); t += 1 / 60f)
+            {
+                Host.Frame(1 / 60f);
+            }
+        }
+
         /// <summary>The level map: one map level and the Play button.</summary>
         public static void BuildHome()
         {
@@ -65,12 +89,13 @@ namespace SolveTec
             Activate();
         }
 
-        /// <summary>The level: walls, camera, the fish, a crab, a pearl, two quests, the goal and the GUI.</summary>
+        /// <summary>The level: walls, camera, the fish, a crab, a sardine, a pearl, two quests, the goal and the GUI.</summary>
         public static void BuildLevel()
         {
             GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
             camera.AddComponent<Camera>();
             camera.AddComponent<ProCamera2D>();
+            camera.AddComponent<ProCamera2DShake>();
             ProCamera2DNumericBoundaries bounds = camera.AddComponent<ProCamera2DNumericBoundaries>();
             bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
             Root("Left Wall", -20, 0, "LeftWall");
@@ -86,6 +111,7 @@ namespace SolveTec
 
             // The fish, its mouth (the bite attack) and the points its effects attach to.
             GameObject fish = Root("Player", 0, 0, "Player");
+            fish.layer = LayerMask.NameToLayer("Player");
             Rigidbody2D body = fish.AddComponent<Rigidbody2D>();
             body.drag = 1f;
             fish.AddComponent<CircleCollider2D>().radius = 0.5f;
@@ -93,6 +119,7 @@ namespace SolveTec
             PlayerLife life = fish.AddComponent<PlayerLife>();
             life.MaxLife = 3;
             life.Life = 3;
+            life.armorType = DamageType.Bite;
             Player player = fish.AddComponent<Player>();
             player.movementSpeed.baseValue = 60;
             player.rotateSpeed.baseValue = 100;
@@ -110,8 +137,13 @@ namespace SolveTec
             CircleCollider2D bite = mouth.AddComponent<CircleCollider2D>();
             bite.radius = 0.3f;
             bite.isTrigger = true;
+            // The spin attack, which the Attack upgrade strengthens; no script in the project starts
+            // a spin, so it has no collider.
+            player.spinAttack = Child(fish, "Spin").AddComponent<BiteAttack>();
+            player.spinAttack.attackType = DamageType.Spin;
             InputController input = fish.AddComponent<InputController>();
             input.player = player;
+            player.inputController = input;
 
             // Quest 1: eat the crab; quest 2: find the pearl.
             GameObject questHolder = Root("Quests");
@@ -135,6 +167,13 @@ namespace SolveTec
             prey.scorePoints = 10;
             prey.creatureDeathEffect = (EffectCreatureDeath)EffectPrefab(typeof(EffectCreatureDeath), "creatureDeath");
             prey.OnDestroyed.AddListener(eat.OnTargetDestroyed);
+            NewCreature(crab, 8, 5).seekingBehavior = Behaviour<SeekingBehaviour>(crab);
+
+            // A sardine above the way to the goal, which sees the fish pass and flees.
+            GameObject sardine = Root("Sardine", 12, 2);
+            sardine.AddComponent<Rigidbody2D>();
+            sardine.AddComponent<CircleCollider2D>().radius = 0.25f;
+            NewCreature(sardine, 3, 5).fleeingBehavior = Behaviour<FleeingBehaviour>(sardine);
 
             Collectable pearl = Root("Pearl", 10, 0).AddComponent<Collectable>();
             pearl.type = CollectableType.Item;
@@ -191,6 +230,33 @@ namespace SolveTec
             Root("Game Manager").AddComponent<GameManager>();
             Root("Game Settings").AddComponent<GameSettings>();
             Root("Sound Manager").AddComponent<SoundManager>();
+        }
+
+        /// <summary>
+        /// Makes the object a creature on the Creature layer that faces the fish (-x), sees 90 degrees
+        /// up to viewRadius (+2 for its scale) and idles, acting every half second.
+        /// </summary>
+        static CreatureAI NewCreature(GameObject go, float viewRadius, float speed)
+        {
+            go.layer = LayerMask.NameToLayer("Creature");
+            go.transform.rotation = Quaternion.Euler(0, 0, 180);
+            go.AddComponent<Animator>();
+            CreatureAI ai = go.AddComponent<CreatureAI>();
+            ai.movementSpeed.baseValue = speed;
+            ai.rotateSpeed.baseValue = 1;
+            ai.viewRadius = viewRadius;
+            ai.viewAngle = 90;
+            ai.obstacleRange = 2;
+            ai.deActivateCreature = false;
+            ai.idleBehavior = ai.activeBehavior = Behaviour<IdleBehaviour>(go);
+            return ai;
+        }
+
+        static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
+        {
+            T behaviour = go.AddComponent<T>();
+            behaviour.actionRangeInterval = new MinMaxRange { rangeStart = 0.5f, rangeEnd = 0.5f };
+            return behaviour;
         }
 
         /// <summary>A root object of the scene being built, inactive until Activate.</summary>
