@@ -413,24 +413,28 @@ namespace SolveTec.Tests
         }
 
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void LevelMap_UnlockLevelGUIUnlocksAfterRewardedVideoOrAtOnce(bool videoLoaded)
+        [InlineData(true, false)]
+        [InlineData(false, false)]
+        [InlineData(true, true)]
+        public void LevelMap_UnlockLevelGUIUnlocksAfterRewardedVideoOrAtOnce(bool videoLoaded, bool adFree)
         {
             Progress(0, 3);
             PlayOnClick play = PlayButton();
             MapLevel cave = MapLevel("Cave", 3);
-            cave.OnMouseUpAsButton();
-            play.OnPlayClicked();
-            var go = Off("unlock");
+            // The dialog is the DoozyUI element that Play shows and the unlock hides.
+            var go = Scenes.Panel(new GameObject("Main Menu"), "UnlockLevel", "Main Menu");
+            go.SetActive(false);
             var gui = go.AddComponent<UnlockLevelGUI>();
             gui.icon = Img(); gui.bossName = Txt(); gui.adStatus = Txt();
-            go.SetActive(true);
+            cave.OnMouseUpAsButton();
+            play.OnPlayClicked();
             Assert.Equal("Cave", gui.bossName.text);
+            if (adFree) Settings.AdFree = 1;
             if (videoLoaded) Appodeal.SetLoaded(Appodeal.REWARDED_VIDEO, true);
 
             gui.UnlockLevelClicked();
-            Assert.Equal(!videoLoaded, LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == "Cave").Count() == 1);
+            Assert.Equal(!videoLoaded || adFree, LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == "Cave").Count() == 1);
+            Assert.Equal(adFree, Appodeal.isLoaded(Appodeal.REWARDED_VIDEO));
             Run(0.5f);
 
             LevelProgress saved = LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == "Cave").Single();
@@ -438,6 +442,7 @@ namespace SolveTec.Tests
             Assert.Equal("Cave", cave.levelProgress.levelKey);
             Assert.False(ButtonController.mapIsLocked);
             Assert.DoesNotContain("UnlockLevel", UIManager.shownElements);
+            Assert.True(cave.level.starLock.unlockEffect.pool.pooledObjects.Single().GetComponent<ParticleSystem>().isPlaying);
             Assert.Contains(cave.level.starLock.unlockClip, Sfx);
             Assert.Equal("UNLOCK_LEVEL", Host.AnalyticsEvents.Single().name);
             Assert.Empty(Host.Exceptions);
@@ -445,6 +450,7 @@ namespace SolveTec.Tests
             play.OnPlayClicked();
             Run(0.5f);
             Assert.True(Loaded("Cave"));
+            Assert.Single(LocalRepository.Instance.SearchFor<LevelProgress>(p => p.levelKey == "Cave"));
         }
 
         [Theory]

@@ -1,15 +1,39 @@
 // Stand-in for the DoozyUI plugin (UI element manager): shows and hides UIElement objects by name and
-// category, and records shown elements and notifications for the host.
+// category (a hidden one plays its out animation, then is switched off), and records shown elements and
+// notifications for the host.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace DoozyUI
 {
-    /// <summary>A UI panel the manager shows (activates) and hides (deactivates).</summary>
+    /// <summary>A UI panel the manager shows (activates) and hides (deactivates once its out animation has played).</summary>
     public class UIElement : MonoBehaviour
     {
         public string elementName;
         public string elementCategory;
+        /// <summary>Seconds the out animation plays, in unscaled time (it runs while the game is paused).</summary>
+        public float outAnimationTime = 0.5f;
+
+        /// <summary>Shows the element; a show during the out animation keeps it shown.</summary>
+        internal void Show()
+        {
+            StopAllCoroutines();
+            gameObject.SetActive(true);
+        }
+
+        /// <summary>Switches the element off after the out animation, or at once if it is not in the active scene.</summary>
+        internal void Hide()
+        {
+            if (gameObject.activeInHierarchy) StartCoroutine(AnimateOut());
+            else gameObject.SetActive(false);
+        }
+
+        IEnumerator AnimateOut()
+        {
+            yield return new WaitForSecondsRealtime(outAnimationTime);
+            gameObject.SetActive(false);
+        }
     }
 
     /// <summary>A notification as ShowNotification was given it.</summary>
@@ -58,7 +82,7 @@ namespace DoozyUI
             if (shown) shownElements.Add(elementName); else shownElements.Remove(elementName);
             foreach (UIElement e in Object.FindObjectsOfType<UIElement>(true)) {
                 if (e.elementName == elementName && e.elementCategory == elementCategory) {
-                    e.gameObject.SetActive(shown);
+                    if (shown) e.Show(); else e.Hide();
                 }
             }
         }
