@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): PlayerPrefs kept in memory, saved to a file under persistentDataPath.
+// Stand-in for the Unity engine (UnityEngine): PlayerPrefs kept in memory, saved to a file under persistentDataPath
+// on Save() and, as Unity does when the game quits, when the program ends.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,13 @@ namespace UnityEngine
         private static Dictionary<string, object> values;
 
         private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+        /// <summary>Writes the values in memory when the program ends. They came from the current folder: a new
+        /// persistentDataPath (and Host.Reset) forgets them.</summary>
+        static PlayerPrefs()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (values != null) Save(); };
+        }
 
         /// <summary>Values are read back from the file on first use; each line is "type key value", escaped.</summary>
         private static Dictionary<string, object> Values {
