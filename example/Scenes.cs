@@ -92,58 +92,12 @@ namespace SolveTec
         /// <summary>The level: walls, camera, the fish, a crab, a sardine, a pearl, two quests, the goal and the GUI.</summary>
         public static void BuildLevel()
         {
-            GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<ProCamera2D>();
-            camera.AddComponent<ProCamera2DShake>();
-            ProCamera2DNumericBoundaries bounds = camera.AddComponent<ProCamera2DNumericBoundaries>();
-            bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
-            Root("Left Wall", -20, 0, "LeftWall");
-            Root("Right Wall", 60, 0, "RightWall");
+            LevelCamera();
+            Walls(-20, 60);
             Managers();
-
-            AchievementManager achievements = Root("Achievement Manager").AddComponent<AchievementManager>();
-            achievements.richestFin = richestFin;
-            achievements.justInTime = justInTime;
-            achievements.allthestarfish = allthestarfish;
-            achievements.achievements = new List<Achievement> { richestFin, justInTime, allthestarfish, caveSprinter };
-            Fill(Root("Effect Manager").AddComponent<EffectManager>());
-
-            // The fish, its mouth (the bite attack) and the points its effects attach to.
-            GameObject fish = Root("Player", 0, 0, "Player");
-            fish.layer = LayerMask.NameToLayer("Player");
-            Rigidbody2D body = fish.AddComponent<Rigidbody2D>();
-            body.drag = 1f;
-            fish.AddComponent<CircleCollider2D>().radius = 0.5f;
-            fish.AddComponent<Animator>();
-            PlayerLife life = fish.AddComponent<PlayerLife>();
-            life.MaxLife = 3;
-            life.Life = 3;
-            life.armorType = DamageType.Bite;
-            Player player = fish.AddComponent<Player>();
-            player.movementSpeed.baseValue = 60;
-            player.rotateSpeed.baseValue = 100;
-            player.levelCaps = new[] { 50f, 150f, 300f };
-            player.playerLife = life;
-            player.body = Child(fish, "Body");
-            player.emoji = Child(fish, "Emoji").transform;
-            player.emote = Child(fish, "Emote").transform;
-            player.sizeLevelEffect = (EffectEmoji)EffectPrefab(typeof(EffectEmoji), "sizeLevel");
-            player.starEffect = (EffectParticle)EffectPrefab(typeof(EffectParticle), "star");
-            GameObject mouth = Child(fish, "Mouth");
-            mouth.transform.localPosition = new Vector3(0.6f, 0, 0);
-            player.biteAttack = mouth.AddComponent<BiteAttack>();
-            player.biteAttack.attackType = DamageType.Bite;
-            CircleCollider2D bite = mouth.AddComponent<CircleCollider2D>();
-            bite.radius = 0.3f;
-            bite.isTrigger = true;
-            // The spin attack, which the Attack upgrade strengthens; no script in the project starts
-            // a spin, so it has no collider.
-            player.spinAttack = Child(fish, "Spin").AddComponent<BiteAttack>();
-            player.spinAttack.attackType = DamageType.Spin;
-            InputController input = fish.AddComponent<InputController>();
-            input.player = player;
-            player.inputController = input;
+            Achievements(richestFin, justInTime, allthestarfish, caveSprinter);
+            Effects();
+            Player player = Fish();
 
             // Quest 1: eat the crab; quest 2: find the pearl.
             GameObject questHolder = Root("Quests");
@@ -204,7 +158,7 @@ namespace SolveTec
             record.recordScore = Text(record.gameObject, "Best Score", "");
             record.recordTime = Text(record.gameObject, "Best Time", "");
             GameObject controls = Panel(canvas, "Controls Panel", "Player GUI");
-            input.joystick = Child(controls, "Joystick").AddComponent<TouchJoystick>();
+            player.inputController.joystick = Child(controls, "Joystick").AddComponent<TouchJoystick>();
             Panel(canvas, "Quest Panel", "Player GUI").SetActive(false);
             Panel(canvas, "Gameover Panel", "Player GUI").SetActive(false);
 
@@ -224,12 +178,92 @@ namespace SolveTec
             results.SetActive(false);
         }
 
+        /// <summary>The level's camera: it follows the fish, shakes, and stays between the walls.</summary>
+        public static ProCamera2D LevelCamera()
+        {
+            GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
+            camera.AddComponent<Camera>();
+            ProCamera2D follow = camera.AddComponent<ProCamera2D>();
+            camera.AddComponent<ProCamera2DShake>();
+            ProCamera2DNumericBoundaries bounds = camera.AddComponent<ProCamera2DNumericBoundaries>();
+            bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
+            return follow;
+        }
+
+        /// <summary>The level's left and right ends, which LevelManager finds by their tags.</summary>
+        public static void Walls(float left, float right)
+        {
+            Root("Left Wall", left, 0, "LeftWall");
+            Root("Right Wall", right, 0, "RightWall");
+        }
+
         /// <summary>GameManager, GameSettings and SoundManager, as each scene holds them.</summary>
-        static void Managers()
+        public static void Managers()
         {
             Root("Game Manager").AddComponent<GameManager>();
             Root("Game Settings").AddComponent<GameSettings>();
             Root("Sound Manager").AddComponent<SoundManager>();
+        }
+
+        /// <summary>The achievement manager with the three achievements it updates itself, then the rest.</summary>
+        public static AchievementManager Achievements(Achievement richestFin, Achievement justInTime, Achievement allthestarfish, params Achievement[] others)
+        {
+            AchievementManager achievements = Root("Achievement Manager").AddComponent<AchievementManager>();
+            achievements.richestFin = richestFin;
+            achievements.justInTime = justInTime;
+            achievements.allthestarfish = allthestarfish;
+            achievements.achievements = new List<Achievement> { richestFin, justInTime, allthestarfish };
+            achievements.achievements.AddRange(others);
+            return achievements;
+        }
+
+        /// <summary>The effect manager, its effects blank placeholders.</summary>
+        public static EffectManager Effects()
+        {
+            return Fill(Root("Effect Manager").AddComponent<EffectManager>());
+        }
+
+        /// <summary>
+        /// The fish, its mouth (the bite attack), its spin attack and the points its effects attach
+        /// to, at (x, 0). Returns its Player.
+        /// </summary>
+        public static Player Fish(float x = 0)
+        {
+            GameObject fish = Root("Player", x, 0, "Player");
+            fish.layer = LayerMask.NameToLayer("Player");
+            Rigidbody2D body = fish.AddComponent<Rigidbody2D>();
+            body.drag = 1f;
+            fish.AddComponent<CircleCollider2D>().radius = 0.5f;
+            fish.AddComponent<Animator>();
+            PlayerLife life = fish.AddComponent<PlayerLife>();
+            life.MaxLife = 3;
+            life.Life = 3;
+            life.armorType = DamageType.Bite;
+            Player player = fish.AddComponent<Player>();
+            player.movementSpeed.baseValue = 60;
+            player.rotateSpeed.baseValue = 100;
+            player.levelCaps = new[] { 50f, 150f, 300f };
+            player.playerLife = life;
+            player.body = Child(fish, "Body");
+            player.emoji = Child(fish, "Emoji").transform;
+            player.emote = Child(fish, "Emote").transform;
+            player.sizeLevelEffect = (EffectEmoji)EffectPrefab(typeof(EffectEmoji), "sizeLevel");
+            player.starEffect = (EffectParticle)EffectPrefab(typeof(EffectParticle), "star");
+            GameObject mouth = Child(fish, "Mouth");
+            mouth.transform.localPosition = new Vector3(0.6f, 0, 0);
+            player.biteAttack = mouth.AddComponent<BiteAttack>();
+            player.biteAttack.attackType = DamageType.Bite;
+            CircleCollider2D bite = mouth.AddComponent<CircleCollider2D>();
+            bite.radius = 0.3f;
+            bite.isTrigger = true;
+            // The spin attack, which the Attack upgrade strengthens; no script in the project starts
+            // a spin, so it has no collider.
+            player.spinAttack = Child(fish, "Spin").AddComponent<BiteAttack>();
+            player.spinAttack.attackType = DamageType.Spin;
+            InputController input = fish.AddComponent<InputController>();
+            input.player = player;
+            player.inputController = input;
+            return player;
         }
 
         /// <summary>
