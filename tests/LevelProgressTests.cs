@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Com.LuisPedroFonseca.ProCamera2D;
 using DoozyUI;
 using TMPro;
 using UnityEngine;
@@ -491,34 +490,13 @@ namespace SolveTec.Tests
 
         void Build()
         {
-            GameObject cam = Root("Main Camera", tag: "MainCamera");
-            cam.AddComponent<Camera>();
-            cam.AddComponent<ProCamera2D>();
-            cam.AddComponent<ProCamera2DNumericBoundaries>();
-            Root("Left Wall", -20, tag: "LeftWall");
-            Root("Right Wall", 60, tag: "RightWall");
-            Root("Game Manager").AddComponent<GameManager>();
-            Root("Game Settings").AddComponent<GameSettings>();
-            Root("Sound Manager").AddComponent<SoundManager>();
-            AchievementManager am = Root("Achievement Manager").AddComponent<AchievementManager>();
-            am.richestFin = richestFin;
-            am.justInTime = justInTime;
-            am.allthestarfish = allthestarfish;
-            am.achievements = new List<Achievement> { richestFin, justInTime, allthestarfish, level.achievement }.Concat(extraAchievements).ToList();
-            Fill(Root("Effect Manager").AddComponent<EffectManager>());
-
-            GameObject fish = Root("Player", tag: "Player");
-            fish.AddComponent<Rigidbody2D>();
-            fish.AddComponent<CircleCollider2D>();
-            fish.AddComponent<Animator>();
-            PlayerLife life = fish.AddComponent<PlayerLife>();
-            life.MaxLife = life.Life = 3;
-            player = fish.AddComponent<Player>();
+            LevelCamera();
+            Walls(-20, 60);
+            Managers();
+            Achievements(richestFin, justInTime, allthestarfish, extraAchievements.Prepend(level.achievement).ToArray());
+            Effects();
+            player = Fish();
             player.levelCaps = new[] { 1000f, 2000f };
-            player.movementSpeed.baseValue = 60;
-            player.biteAttack = player.spinAttack = Child(fish, "Mouth").AddComponent<BiteAttack>();
-            player.biteAttack.attackType = DamageType.Bite;
-            Fill(player);
 
             lm = Root("Level Manager").AddComponent<LevelManager>();
             lm.level = level;
