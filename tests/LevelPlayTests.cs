@@ -1,5 +1,4 @@
 using System.Linq;
-using Com.LuisPedroFonseca.ProCamera2D;
 using ControlFreak2;
 using DoozyUI;
 using TMPro;
@@ -7,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static SolveTec.Scenes;
 
 namespace SolveTec.Tests
 {
@@ -49,27 +49,11 @@ namespace SolveTec.Tests
 
         void Build()
         {
-            var cam = Obj("cam");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<ProCamera2D>();
-            cam.AddComponent<ProCamera2DNumericBoundaries>();
-            cam.SetActive(true);
-            foreach (var (tag, x) in new[] { ("LeftWall", -20f), ("RightWall", 20f) }) {
-                var w = Obj(tag, null, x);
-                w.tag = tag;
-                w.SetActive(true);
-            }
+            LevelCamera();
+            Walls(-20, 20);
+            Effects();
 
-            var fxGo = Obj("fx");
-            var em = fxGo.AddComponent<EffectManager>();
-            em.labelEffect = Fx<EffectLabel>("label");
-            em.labelEffect.spriteRenderer = em.labelEffect.gameObject.AddComponent<SpriteRenderer>();
-            em.labelEffect.label = Obj("text", em.labelEffect.transform).AddComponent<TextMeshPro>();
-            em.emojiCool = em.emojiHappy = em.emojiSmile = Fx<EffectEmoji>("emoji");
-            fxGo.SetActive(true);
-
-            var over = Obj("over");
+            var over = Root("over");
             over.AddComponent<UIElement>().elementName = "Gameover Panel";
             over.GetComponent<UIElement>().elementCategory = "Player GUI";
             chance = over.AddComponent<ShowSecondChance>();
@@ -77,7 +61,7 @@ namespace SolveTec.Tests
             chance.indicatorPanel = Obj("indicator", over.transform);
             chance.indicatorHearts = Enumerable.Range(0, 3).Select(i => Obj("h", chance.indicatorPanel.transform)).ToList();
 
-            var gui = Obj("gui");
+            var gui = Root("gui");
             gui.AddComponent<ScoreGUI>().scoreText = scoreText = Obj("score", gui.transform).AddComponent<TextMeshProUGUI>();
             gui.AddComponent<TimeLeftGUI>().timeText = timeText = Obj("time", gui.transform).AddComponent<TextMeshProUGUI>();
             var size = gui.AddComponent<SizeGUI>();
@@ -87,45 +71,24 @@ namespace SolveTec.Tests
             lifeGUI.heart = Host.MakePrefab(new GameObject("heart"));
             lifeGUI.heart.SetActive(true);
             stick = gui.AddComponent<TouchJoystick>();
-            gui.SetActive(true);
 
-            var p = Obj("fish");
-            p.tag = "Player";
-            p.AddComponent<Rigidbody2D>();
-            p.AddComponent<CircleCollider2D>();
-            life = p.AddComponent<PlayerLife>();
-            life.armorType = DamageType.Bite;
+            player = Fish();
+            life = player.playerLife;
             life.damagedSfx = ouch;
-            life.MaxLife = 3;
-            life.Life = 3;
-            player = p.AddComponent<Player>();
-            p.AddComponent<Animator>();
-            p.AddComponent<InputController>();
             player.movementSpeed.baseValue = 10;
             player.levelCaps = new float[] { 100, 250, 1000 };
-            player.body = Obj("body", p.transform);
-            player.emote = Obj("emote", p.transform).transform;
-            player.emoji = Obj("emoji", p.transform).transform;
-            player.sizeLevelEffect = em.emojiCool;
-            var bite = Obj("bite", p.transform, 0.6f);
-            bite.AddComponent<CircleCollider2D>().isTrigger = true;
-            bite.GetComponent<CircleCollider2D>().radius = 0.3f;
-            player.biteAttack = player.spinAttack = bite.AddComponent<BiteAttack>();
-            player.biteAttack.attackType = DamageType.Bite;
-            p.SetActive(true);
 
-            var q = Obj("quests");
+            var q = Root("quests");
             q.AddComponent<Quest>().questNumber = 1;
             q.AddComponent<Quest>().questNumber = 3;
-            q.SetActive(true);
 
             var level = ScriptableObject.CreateInstance<Level>();
             level.levelKey = levelKey;
-            var l = Obj("level");
+            var l = Root("level");
             lm = l.AddComponent<LevelManager>();
             lm.level = level;
             lm.levelMusic = music;
-            l.SetActive(true);
+            Activate();
             lm.AddTime(60);
         }
 
