@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.UI;
 using Xunit;
+using static SolveTec.Scenes;
 
 namespace SolveTec.Tests;
 
@@ -36,6 +37,7 @@ public class BossStoryTests : EngineTest {
     }
 
     void Up() {
+        Activate();
         foreach (var go in roots) go.SetActive(true);
         roots.Clear();
     }
@@ -55,8 +57,6 @@ public class BossStoryTests : EngineTest {
         return e;
     }
 
-    static AudioClip Clip(string name) => AudioClip.Create(name, 441, 1, 44100, false);
-
     static CircleCollider2D Col(GameObject go, float radius, bool trigger) {
         var c = go.AddComponent<CircleCollider2D>();
         c.radius = radius;
@@ -69,13 +69,8 @@ public class BossStoryTests : EngineTest {
     static int Count(string prefix) => Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(prefix));
 
     void World(Achievement achievement = null) {
-        var cam = Obj("Main Camera", 0, 0, "MainCamera");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<ProCamera2D>();
-        cam.AddComponent<ProCamera2DNumericBoundaries>();
-        cam.AddComponent<ProCamera2DShake>();
-        Obj("Left Wall", -100, 0, "LeftWall");
-        Obj("Right Wall", 100, 0, "RightWall");
+        LevelCamera();
+        Walls(-100, 100);
         if (achievement != null)
             Obj("Achievements").AddComponent<AchievementManager>().achievements = new List<Achievement> { achievement };
         var lm = Obj("Level Manager").AddComponent<LevelManager>();
@@ -92,20 +87,10 @@ public class BossStoryTests : EngineTest {
         return a;
     }
 
-    Player MakePlayer(float x, float y) {
-        var go = Obj("Player", x, y, "Player");
-        go.AddComponent<Rigidbody2D>();
-        Col(go, 0.5f, false);
-        go.AddComponent<Animator>();
-        var life = go.AddComponent<PlayerLife>();
-        life.MaxLife = life.Life = 3;
-        life.armorType = DamageType.Bite;
-        var p = go.AddComponent<Player>();
-        p.movementSpeed.baseValue = 60;
-        p.playerLife = life;
-        p.biteAttack = p.spinAttack = Child(go, "Mouth").AddComponent<BiteAttack>();
-        p.emoji = go.transform;
-        p.inputController = go.AddComponent<InputController>();
+    Player MakePlayer(float x)
+    {
+        var p = Fish(x);
+        p.GetComponent<Rigidbody2D>().drag = 0; // the tests time its glide by the velocity they give it
         Up();
         return p;
     }
@@ -166,7 +151,7 @@ public class BossStoryTests : EngineTest {
 
     Duartz Boss(Achievement achievement = null) {
         World(achievement);
-        var player = MakePlayer(20, 0);
+        var player = MakePlayer(20);
         MakeBiter();
         var go = Obj("Duartz");
         var d = go.AddComponent<Duartz>();
@@ -231,7 +216,7 @@ public class BossStoryTests : EngineTest {
 
     Viciouz Vic(float x, Achievement achievement = null) {
         World(achievement);
-        MakePlayer(150, 0);
+        MakePlayer(150);
         MakeBiter();
         var ai = AI("Viciouz", x);
         var go = ai.gameObject;
@@ -428,7 +413,7 @@ public class BossStoryTests : EngineTest {
     [Fact]
     public void Ending_StartEndingOnce_ActiveOutroCameraOnPair_BabiesEveryThreeSeconds() {
         World();
-        var p = MakePlayer(0, 0);
+        var p = MakePlayer(0);
         var e = Obj("Ending").AddComponent<Ending>();
         e.love = AI("Love", 10);
         e.love.actionLocked = true;
@@ -462,7 +447,7 @@ public class BossStoryTests : EngineTest {
     [Fact]
     public void Dialog_AfterReadyTouchPlaysBubblesInTurnLocked_ThenGivesControlBack() {
         World();
-        var p = MakePlayer(-10, 0);
+        var p = MakePlayer(-10);
         var ai = AI("Friend", 0);
         var go = ai.gameObject;
         Col(go, 1, true);
@@ -523,7 +508,7 @@ public class BossStoryTests : EngineTest {
     [Fact]
     public void PearlAttach_AttachesToTouchingPlayer_ComesOffAboveMaxVelocity() {
         World();
-        var p = MakePlayer(-7, 0);
+        var p = MakePlayer(-7);
         var pearl = Body("Pearl", 0, 0, "Pearl");
         var pa = pearl.gameObject.AddComponent<PearlAttach>();
         pa.cRigidBody2D = pearl;
@@ -550,7 +535,7 @@ public class BossStoryTests : EngineTest {
     [Fact]
     public void QuestWall_UnlockedOnPause_ShowsItself_CrumblesOnceOnTouch() {
         World();
-        var p = MakePlayer(-5, 0);
+        var p = MakePlayer(-5);
         QuestWall wall = Wall(true, 0), other = Wall(false, 20);
         int opened = 0;
         wall.OnQuestWallOpened.AddListener(() => opened++);
