@@ -225,22 +225,14 @@ namespace SolveTec.Tests
             foreach (string type in new[] { "Life", "Attack", "Speed", "Size", "Ability" }) {
                 PlayerStats.AddPassiveStat(new PassiveStat { type = type, price = 1, evolvePrice = 1 });
             }
-            var cam = Off("cam");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>(); cam.AddComponent<ProCamera2D>(); cam.AddComponent<ProCamera2DNumericBoundaries>();
-            cam.SetActive(true);
-            new GameObject("l").tag = "LeftWall";
-            new GameObject("r").tag = "RightWall";
-            var lm = Off("level");
-            var manager = lm.AddComponent<LevelManager>();
-            var go = Off("fish");
-            var life = go.AddComponent<PlayerLife>();
-            var fish = go.AddComponent<Player>();
-            fish.movementSpeed = new Stat { baseValue = 100 };
-            fish.biteAttack = new GameObject("bite").AddComponent<BiteAttack>();
-            fish.spinAttack = new GameObject("spin").AddComponent<BiteAttack>();
-            lm.SetActive(true);
-            go.SetActive(true);
+            Scenes.LevelCamera();
+            Scenes.Walls(0, 0);
+            var manager = Scenes.Root("level").AddComponent<LevelManager>();
+            var fish = Scenes.Fish();
+            var life = fish.playerLife;
+            life.MaxLife = life.Life = 0; // the bought Life is its one point
+            fish.movementSpeed.baseValue = 100;
+            Scenes.Activate();
 
             Run(1 / 60f);
 
@@ -249,7 +241,7 @@ namespace SolveTec.Tests
             Assert.Equal(1.4f, fish.biteAttack.damage, 3);
             Assert.Equal(1.4f, fish.spinAttack.damage, 3);
             Assert.Equal(122, fish.movementSpeed.GetBaseValue());
-            Assert.Equal(1.25f, go.transform.localScale.x, 3);
+            Assert.Equal(1.25f, fish.transform.localScale.x, 3);
             Assert.Equal(5, manager.GetTime());
             Assert.Equal(0.07f, fish.cooldownReduction, 3);
         }
