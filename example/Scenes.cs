@@ -72,7 +72,7 @@ namespace SolveTec
         /// <summary>The level map: one map level and the Play button.</summary>
         public static void BuildHome()
         {
-            Root("Main Camera", 0, 0, "MainCamera").AddComponent<Camera>().gameObject.AddComponent<ProCamera2DTransitionsFX>();
+            MapCamera();
             Managers();
             MapLevel mapLevel = Child(Root("Levels Map"), "Level 1").AddComponent<MapLevel>();
             mapLevel.editorNumber = 1;
@@ -83,10 +83,23 @@ namespace SolveTec
                 Panel(canvas, panel, "Main Menu");
             }
             // The Play button sits outside the panels it hides, so its loading coroutine goes on.
+            PlayButton(canvas);
+            Activate();
+        }
+
+        /// <summary>The map's camera, with the transition that Play runs.</summary>
+        public static void MapCamera()
+        {
+            Root("Main Camera", 0, 0, "MainCamera").AddComponent<Camera>().gameObject.AddComponent<ProCamera2DTransitionsFX>();
+        }
+
+        /// <summary>The Play button on the canvas, with the star count and icon it shakes when stars are short.</summary>
+        public static PlayOnClick PlayButton(GameObject canvas)
+        {
             PlayOnClick play = Child(canvas, "Play Button").AddComponent<PlayOnClick>();
             play.starLabel = Text(canvas, "Stars", "0");
             play.starIcon = (RectTransform)Child(canvas, "Star Icon").transform;
-            Activate();
+            return play;
         }
 
         /// <summary>The level: walls, camera, the fish, a crab, a sardine, a pearl, two quests, the goal and the GUI.</summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AppodealAds.Unity.Api;
 using Assets.Plugins.SmartLevelsMap.Scripts;
-using Com.LuisPedroFonseca.ProCamera2D;
 using DoozyUI;
 using TMPro;
 using UnityEngine;
@@ -323,15 +322,10 @@ namespace SolveTec.Tests
 
         static PlayOnClick PlayButton()
         {
-            var cam = Off("cam");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>(); cam.AddComponent<ProCamera2DTransitionsFX>();
-            cam.SetActive(true);
+            Scenes.MapCamera();
             new GameObject("ads").AddComponent<AppodealManager>();
-            var go = Off("play");
-            var p = go.AddComponent<PlayOnClick>();
-            p.starLabel = Txt(); p.starIcon = Rect();
-            go.SetActive(true);
+            var p = Scenes.PlayButton(Scenes.Root("Main Menu"));
+            Scenes.Activate();
             Run(1 / 60f);
             return p;
         }
