@@ -283,7 +283,7 @@ namespace SolveTec
         /// Makes the object a creature on the Creature layer that faces the fish (-x), sees 90 degrees
         /// up to viewRadius (+2 for its scale) and idles, acting every half second.
         /// </summary>
-        static CreatureAI NewCreature(GameObject go, float viewRadius, float speed)
+        public static CreatureAI NewCreature(GameObject go, float viewRadius, float speed)
         {
             go.layer = LayerMask.NameToLayer("Creature");
             go.transform.rotation = Quaternion.Euler(0, 0, 180);
@@ -299,7 +299,7 @@ namespace SolveTec
             return ai;
         }
 
-        static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
+        public static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
         {
             T behaviour = go.AddComponent<T>();
             behaviour.actionRangeInterval = new MinMaxRange { rangeStart = 0.5f, rangeEnd = 0.5f };

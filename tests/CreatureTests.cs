@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SolveTec.Scenes;
 
 namespace SolveTec.Tests;
 public class CreatureTests : EngineTest
@@ -26,26 +27,12 @@ public class CreatureTests : EngineTest
 
     static T On<T>(T c) where T : Component => On<T>(c.gameObject);
 
-    static T Behaviour<T>(GameObject go) where T : CreatureBehaviour
-    {
-        var b = go.AddComponent<T>();
-        b.actionRangeInterval = new MinMaxRange { rangeStart = 0.5f, rangeEnd = 0.5f };
-        return b;
-    }
-
     // Faces +x, acts every 0.5 s, sees 90 degrees up to 8 (+2 for its scale).
     static CreatureAI Fish(float x = 0, bool seek = true, bool flee = true, float speed = 1)
     {
         var go = Obj("fish", "Creature", x);
-        go.AddComponent<Animator>();
-        var ai = go.AddComponent<CreatureAI>();
-        ai.movementSpeed.baseValue = speed;
-        ai.rotateSpeed.baseValue = 1;
-        ai.viewRadius = 8;
-        ai.viewAngle = 90;
-        ai.obstacleRange = 2;
-        ai.deActivateCreature = false;
-        ai.idleBehavior = ai.activeBehavior = Behaviour<IdleBehaviour>(go);
+        var ai = NewCreature(go, 8, speed);
+        go.transform.rotation = Quaternion.identity;
         if (seek) ai.seekingBehavior = Behaviour<SeekingBehaviour>(go);
         if (flee) ai.fleeingBehavior = Behaviour<FleeingBehaviour>(go);
         return ai;
