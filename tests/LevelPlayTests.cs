@@ -36,17 +36,6 @@ namespace SolveTec.Tests
             return go;
         }
 
-        static T Fx<T>(string name) where T : Effect
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            Host.MakePrefab(go);
-            var e = go.AddComponent<T>();
-            e.cgName = name;
-            e.displayDuration = 2;
-            return e;
-        }
-
         void Build()
         {
             LevelCamera();
@@ -109,8 +98,7 @@ namespace SolveTec.Tests
             c.armorType = armor;
             c.Life = hp;
             c.scorePoints = points;
-            c.creatureDeathEffect = Fx<EffectCreatureDeath>("death");
-            c.creatureDeathEffect.root = c.creatureDeathEffect.clouds = c.creatureDeathEffect.gameObject.AddComponent<ParticleSystem>();
+            c.creatureDeathEffect = (EffectCreatureDeath)EffectPrefab(typeof(EffectCreatureDeath), "death");
             go.SetActive(true);
             return c;
         }
