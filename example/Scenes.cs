@@ -192,15 +192,14 @@ namespace SolveTec
         }
 
         /// <summary>The level's camera: it follows the fish, shakes, and stays between the walls.</summary>
-        public static ProCamera2D LevelCamera()
+        public static void LevelCamera()
         {
             GameObject camera = Root("Main Camera", 0, 0, "MainCamera");
             camera.AddComponent<Camera>();
-            ProCamera2D follow = camera.AddComponent<ProCamera2D>();
+            camera.AddComponent<ProCamera2D>();
             camera.AddComponent<ProCamera2DShake>();
             ProCamera2DNumericBoundaries bounds = camera.AddComponent<ProCamera2DNumericBoundaries>();
             bounds.UseLeftBoundary = bounds.UseRightBoundary = true;
-            return follow;
         }
 
         /// <summary>The level's left and right ends, which LevelManager finds by their tags.</summary>
@@ -219,7 +218,7 @@ namespace SolveTec
         }
 
         /// <summary>The achievement manager with the three achievements it updates itself, then the rest.</summary>
-        public static AchievementManager Achievements(Achievement richestFin, Achievement justInTime, Achievement allthestarfish, params Achievement[] others)
+        public static void Achievements(Achievement richestFin, Achievement justInTime, Achievement allthestarfish, params Achievement[] others)
         {
             AchievementManager achievements = Root("Achievement Manager").AddComponent<AchievementManager>();
             achievements.richestFin = richestFin;
@@ -227,13 +226,12 @@ namespace SolveTec
             achievements.allthestarfish = allthestarfish;
             achievements.achievements = new List<Achievement> { richestFin, justInTime, allthestarfish };
             achievements.achievements.AddRange(others);
-            return achievements;
         }
 
         /// <summary>The effect manager, its effects blank placeholders.</summary>
-        public static EffectManager Effects()
+        public static void Effects()
         {
-            return Fill(Root("Effect Manager").AddComponent<EffectManager>());
+            Fill(Root("Effect Manager").AddComponent<EffectManager>());
         }
 
         /// <summary>
