@@ -40,7 +40,8 @@ RunUntil(() => Scenes.Get<bool>(results, "timeHasPlayed"), 60);
 Console.WriteLine();
 Console.WriteLine($"Score: {Find<ScoreGUI>().scoreText.text}");
 Console.WriteLine($"Time left: {Find<TimeLeftGUI>().timeText.text}");
-foreach (QuestGUI quest in Object.FindObjectsOfType<QuestGUI>(true).OrderBy(q => q.questNumber)) {
+foreach (QuestGUI quest in Object.FindObjectsOfType<QuestGUI>(true).OrderBy(q => q.questNumber))
+{
     Console.WriteLine($"Quest {quest.questNumber}: {quest.questName.text}  {quest.todoUI.text}".TrimEnd());
 }
 Console.WriteLine($"Results panel: {results.levelName.text}");

@@ -79,7 +79,8 @@ namespace SolveTec
             mapLevel.level = caveEntrance;
 
             GameObject canvas = Root("Main Menu");
-            foreach (string panel in new[] { "Menu", "Stats", "Upgrades", "Settings", "Left Menu" }) {
+            foreach (string panel in new[] { "Menu", "Stats", "Upgrades", "Settings", "Left Menu" })
+            {
                 Panel(canvas, panel, "Main Menu");
             }
             // The Play button sits outside the panels it hides, so its loading coroutine goes on.
@@ -160,7 +161,8 @@ namespace SolveTec
             GameObject hud = Panel(canvas, "Interface Panel", "Player GUI");
             hud.AddComponent<ScoreGUI>().scoreText = Text(hud, "Score", "0");
             hud.AddComponent<TimeLeftGUI>().timeText = Text(hud, "Time Left", "");
-            for (int i = 1; i <= 2; i++) {
+            for (int i = 1; i <= 2; i++)
+            {
                 QuestGUI quest = Child(hud, "Quest " + i).AddComponent<QuestGUI>();
                 quest.questNumber = i;
                 quest.questName = Text(quest.gameObject, "Name", "");
@@ -310,7 +312,8 @@ namespace SolveTec
             GameObject go = new GameObject(name);
             go.SetActive(false);
             go.transform.position = new Vector3(x, y, 0);
-            if (tag != null) {
+            if (tag != null)
+            {
                 go.tag = tag;
             }
             roots.Add(go);
@@ -327,7 +330,8 @@ namespace SolveTec
         /// <summary>Activates the roots built since the last call, in order, as the scene load does.</summary>
         public static void Activate()
         {
-            foreach (GameObject go in roots) {
+            foreach (GameObject go in roots)
+            {
                 go.SetActive(true);
             }
             roots.Clear();
@@ -383,12 +387,14 @@ namespace SolveTec
             GameObject go = new GameObject(name);
             go.SetActive(false);
             Effect effect = (Effect)go.AddComponent(type);
-            if (effect is EffectParticle) {
+            if (effect is EffectParticle)
+            {
                 go.AddComponent<ParticleSystem>();
             }
             effect.cgName = name;
             effect.displayDuration = effect is EffectLabel ? 2f : 1f;
-            if (!(effect is EffectEmoji)) {
+            if (!(effect is EffectEmoji))
+            {
                 Fill(effect);
             }
             Host.MakePrefab(go);
@@ -401,13 +407,17 @@ namespace SolveTec
         /// </summary>
         public static T Fill<T>(T component) where T : Component
         {
-            for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType) {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
-                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(component) as Object != null) {
+            for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(component) as Object != null)
+                    {
                         continue;
                     }
                     object placeholder = Placeholder(field.FieldType, component.gameObject, field.Name);
-                    if (placeholder != null) {
+                    if (placeholder != null)
+                    {
                         field.SetValue(component, placeholder);
                     }
                 }
@@ -424,7 +434,8 @@ namespace SolveTec
             if (typeof(Effect).IsAssignableFrom(type)) return EffectPrefab(type, name);
             if (type == typeof(AchievementBadge)) return Fill(Child(owner, name).AddComponent<AchievementBadge>());
             if (typeof(Graphic).IsAssignableFrom(type) || type == typeof(AudioSource)
-                || type == typeof(ParticleSystem) || type == typeof(SpriteRenderer)) {
+                || type == typeof(ParticleSystem) || type == typeof(SpriteRenderer))
+            {
                 return Child(owner, name).AddComponent(type);
             }
             return null;
@@ -433,9 +444,11 @@ namespace SolveTec
         /// <summary>Sets a serialized field the inspector shows, public or not.</summary>
         public static void Set(object target, string field, object value)
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType) {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
                 FieldInfo info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (info != null) {
+                if (info != null)
+                {
                     info.SetValue(target, value);
                     return;
                 }
@@ -446,9 +459,11 @@ namespace SolveTec
         /// <summary>Reads a field, public or not.</summary>
         public static T Get<T>(object target, string field)
         {
-            for (Type type = target.GetType(); type != null; type = type.BaseType) {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
                 FieldInfo info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (info != null) {
+                if (info != null)
+                {
                     return (T)info.GetValue(target);
                 }
             }

@@ -1,19 +1,23 @@
 using TMPro;
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// The results panel's badge for the current level's achievement; hidden when the level has
     /// none.
     /// </summary>
-    public class AchievementBadge : MonoBehaviour {
+    public class AchievementBadge : MonoBehaviour
+    {
         public TextMeshProUGUI achievementText;
         public GameObject completedMark;
 
-        public void InitAchievementBadge() {
+        public void InitAchievementBadge()
+        {
             Achievement achievement = LevelManager.Instance.level.achievement;
             gameObject.SetActive(achievement != null);
-            if (achievement == null) {
+            if (achievement == null)
+            {
                 return;
             }
 

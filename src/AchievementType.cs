@@ -1,5 +1,7 @@
-namespace SolveTec {
-    public enum AchievementType {
+namespace SolveTec
+{
+    public enum AchievementType
+    {
         Time,
         Adapts,
         Size,

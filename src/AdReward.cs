@@ -1,13 +1,16 @@
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// What a watched rewarded video earns: evolve points, or retries when set for retries.
     /// </summary>
-    public class AdReward : MonoBehaviour {
+    public class AdReward : MonoBehaviour
+    {
         public bool isRetryReward;
 
-        public void getReward() {
+        public void getReward()
+        {
             GameSettings settings = Singleton<GameSettings>.Instance;
             if (isRetryReward)
                 settings.RetryLeft += settings.retryPerAd;

@@ -1,7 +1,9 @@
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// The player's mouth and spin attacks.
     /// </summary>
-    public class BiteAttack : Attack {
+    public class BiteAttack : Attack
+    {
     }
 }

@@ -1,9 +1,11 @@
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// The player's blaster slot; nothing fires it yet.
     /// </summary>
-    public class BlasterParticle : MonoBehaviour {
+    public class BlasterParticle : MonoBehaviour
+    {
     }
 }

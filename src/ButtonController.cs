@@ -1,7 +1,9 @@
 using UnityEngine;
 
-namespace SolveTec {
-    public class ButtonController : MonoBehaviour {
+namespace SolveTec
+{
+    public class ButtonController : MonoBehaviour
+    {
         // While set, the level map ignores level selection
         public static bool mapIsLocked;
     }

@@ -1,5 +1,7 @@
-namespace SolveTec {
-    public enum CollectableType {
+namespace SolveTec
+{
+    public enum CollectableType
+    {
         Item,
         Fragment
     }

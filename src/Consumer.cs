@@ -1,22 +1,26 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// A mouth: while its collider is enabled it swallows the bodies entering its trigger, hiding
     /// them until whoever owns consumedBodies lets them out again.
     /// </summary>
-    public class Consumer : MonoBehaviour {
+    public class Consumer : MonoBehaviour
+    {
         public Collider2D mouth;
         public List<Rigidbody2D> consumedBodies = new List<Rigidbody2D>();
         public ConsumeEvent OnConsumed = new ConsumeEvent();
 
-        private void Awake() {
+        private void Awake()
+        {
             if (mouth == null)
                 mouth = GetComponent<Collider2D>();
         }
 
-        private void OnTriggerEnter2D(Collider2D collision) {
+        private void OnTriggerEnter2D(Collider2D collision)
+        {
             if (mouth != null && !mouth.enabled)
                 return;
 

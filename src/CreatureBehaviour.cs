@@ -1,11 +1,13 @@
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// What a CreatureAI runs in one state; CreatureAI ticks ExecuteBehavior once per interval
     /// drawn from actionRangeInterval.
     /// </summary>
-    public abstract class CreatureBehaviour : MonoBehaviour {
+    public abstract class CreatureBehaviour : MonoBehaviour
+    {
         [MinMaxRange(0f, 10f)]
         public MinMaxRange actionRangeInterval = new MinMaxRange { rangeStart = 1f, rangeEnd = 2f };
         public float lastActionInterval;
@@ -17,15 +19,18 @@ namespace SolveTec {
         /// <summary>
         /// The creature this behaviour belongs to, found on this object or a parent.
         /// </summary>
-        public CreatureAI AI {
-            get {
+        public CreatureAI AI
+        {
+            get
+            {
                 if (ai == null)
                     ai = GetComponentInParent<CreatureAI>();
                 return ai;
             }
         }
 
-        public virtual void StartBehavior() {
+        public virtual void StartBehavior()
+        {
             if (emoji != null)
                 emoji.StartEffect(AI.emojiPosition, 2f);
         }
@@ -36,13 +41,16 @@ namespace SolveTec {
         /// Mirrors the Y scale of a creature that is upside down, as
         /// InputController.FixPlayerRotation does for the player.
         /// </summary>
-        public void FixRotation() {
+        public void FixRotation()
+        {
             Transform t = AI.cTransform;
-            if (Vector3.Dot(t.up, Vector3.down) > 0) {
+            if (Vector3.Dot(t.up, Vector3.down) > 0)
+            {
                 if (t.localScale.y > 0)
                     t.localScale = new Vector3(t.localScale.x, Mathf.Abs(t.localScale.y) * -1, t.localScale.z);
             }
-            else if (Vector3.Dot(t.up, Vector3.up) > 0) {
+            else if (Vector3.Dot(t.up, Vector3.up) > 0)
+            {
                 if (t.localScale.y < 0)
                     t.localScale = new Vector3(t.localScale.x, Mathf.Abs(t.localScale.y), t.localScale.z);
             }
@@ -53,7 +61,8 @@ namespace SolveTec {
         /// and the creature goes back to Idle, or it is gone or inactive. Without an idle behaviour a
         /// creature keeps after a target that is only far off.
         /// </summary>
-        protected bool TargetLost(Creature target) {
+        protected bool TargetLost(Creature target)
+        {
             bool gone = target == null || !target.gameObject.activeInHierarchy;
             if (!gone && Vector2.Distance(AI.cTransform.position, target.transform.position) <= AI.addScaleX(AI.viewRadius))
                 return false;

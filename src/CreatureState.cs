@@ -1,8 +1,10 @@
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// The states CreatureAI maps to its behaviours.
     /// </summary>
-    public enum CreatureState {
+    public enum CreatureState
+    {
         Idle,
         Seeking,
         Fleeing

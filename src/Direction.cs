@@ -1,5 +1,7 @@
-namespace SolveTec {
-    public enum Direction {
+namespace SolveTec
+{
+    public enum Direction
+    {
         Up,
         Down,
         Right,

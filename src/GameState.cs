@@ -1,8 +1,10 @@
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// Ready, the default, is the state before a level has started.
     /// </summary>
-    public enum GameState {
+    public enum GameState
+    {
         Ready,
         Active,
         Paused,

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-namespace SolveTec {
-    public class Level : ScriptableObject {
+namespace SolveTec
+{
+    public class Level : ScriptableObject
+    {
         public string levelKey;
         public Achievement achievement;
         /// <summary>

@@ -2,12 +2,14 @@ using System.Collections;
 using System.Linq.Expressions;
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// The local store: one SQLite database file in Application.persistentDataPath with a table
     /// per saved model.
     /// </summary>
-    public class LocalRepository {
+    public class LocalRepository
+    {
         private static LocalRepository instance;
 
         private readonly SQLite4Unity3d.SQLiteConnection connection;
@@ -15,16 +17,20 @@ namespace SolveTec {
         /// <summary>
         /// Opened on first use.
         /// </summary>
-        public static LocalRepository Instance {
-            get {
-                if (instance == null) {
+        public static LocalRepository Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
                     instance = new LocalRepository(System.IO.Path.Combine(Application.persistentDataPath, "game.db"));
                 }
                 return instance;
             }
         }
 
-        private LocalRepository(string path) {
+        private LocalRepository(string path)
+        {
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             connection = new SQLite4Unity3d.SQLiteConnection(path);
             connection.CreateTable<LevelProgress>();
@@ -33,31 +39,38 @@ namespace SolveTec {
             connection.CreateTable<Highscore>();
         }
 
-        public SQLite4Unity3d.TableQuery<T> GetAll<T>() where T : new() {
+        public SQLite4Unity3d.TableQuery<T> GetAll<T>() where T : new()
+        {
             return connection.Table<T>();
         }
 
-        public SQLite4Unity3d.TableQuery<T> SearchFor<T>(Expression<System.Func<T, bool>> predicate) where T : new() {
+        public SQLite4Unity3d.TableQuery<T> SearchFor<T>(Expression<System.Func<T, bool>> predicate) where T : new()
+        {
             return connection.Table<T>().Where(predicate);
         }
 
-        public int Insert<T>(T item) {
+        public int Insert<T>(T item)
+        {
             return connection.Insert(item);
         }
 
-        public int Update<T>(T item) {
+        public int Update<T>(T item)
+        {
             return connection.Update(item);
         }
 
-        public int UpdateAll(IEnumerable items) {
+        public int UpdateAll(IEnumerable items)
+        {
             return connection.UpdateAll(items);
         }
 
-        public int Delete<T>(T item) {
+        public int Delete<T>(T item)
+        {
             return connection.Delete(item);
         }
 
-        public int DeleteAll<T>() {
+        public int DeleteAll<T>()
+        {
             return connection.DeleteAll<T>();
         }
     }

@@ -1,12 +1,15 @@
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     [System.Serializable]
-    public class MinMaxRange {
+    public class MinMaxRange
+    {
         public float rangeStart;
         public float rangeEnd;
 
-        public float GetRandomValue() {
+        public float GetRandomValue()
+        {
             return Random.Range(rangeStart, rangeEnd);
         }
     }

@@ -1,5 +1,7 @@
-namespace SolveTec {
-    public enum Personality {
+namespace SolveTec
+{
+    public enum Personality
+    {
         Neutral
     }
 }

@@ -1,8 +1,10 @@
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// Boss fight phases, in order.
     /// </summary>
-    public enum Phase {
+    public enum Phase
+    {
         First,
         Second,
         Third

@@ -1,12 +1,15 @@
 using UnityEngine;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// Turns toward the predicted position of the target and swims; back to Idle once the target
     /// is gone or out of the view radius.
     /// </summary>
-    public class SeekingBehaviour : CreatureBehaviour {
-        public override void ExecuteBehavior() {
+    public class SeekingBehaviour : CreatureBehaviour
+    {
+        public override void ExecuteBehavior()
+        {
             CreatureAI ai = AI;
             Creature target = ai.targetCreature;
             if (TargetLost(target))

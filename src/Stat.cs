@@ -1,36 +1,44 @@
 using System.Collections.Generic;
 
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// A base value plus the values of the modifiers currently applied to it.
     /// </summary>
     [System.Serializable]
-    public class Stat {
+    public class Stat
+    {
         public float baseValue;
 
         private List<Modifier> modifiers = new List<Modifier>();
 
-        public float GetValue() {
+        public float GetValue()
+        {
             float value = baseValue;
-            foreach (Modifier modifier in modifiers) {
+            foreach (Modifier modifier in modifiers)
+            {
                 value += modifier.value;
             }
             return value;
         }
 
-        public float GetBaseValue() {
+        public float GetBaseValue()
+        {
             return baseValue;
         }
 
-        public void AddValue(float value) {
+        public void AddValue(float value)
+        {
             baseValue += value;
         }
 
-        public void AddModifier(Modifier modifier) {
+        public void AddModifier(Modifier modifier)
+        {
             modifiers.Add(modifier);
         }
 
-        public void RemoveModifier(Modifier modifier) {
+        public void RemoveModifier(Modifier modifier)
+        {
             modifiers.Remove(modifier);
         }
     }

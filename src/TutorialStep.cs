@@ -1,9 +1,11 @@
-namespace SolveTec {
+namespace SolveTec
+{
     /// <summary>
     /// Tutorial steps in order; PauseTimeline compares the number of the current step with its
     /// count of pauses.
     /// </summary>
-    public enum TutorialStep {
+    public enum TutorialStep
+    {
         Start,
         Move,
         Eat,

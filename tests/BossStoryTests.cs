@@ -11,7 +11,8 @@ using static SolveTec.Scenes;
 namespace SolveTec.Tests;
 
 /// <summary>Issue 7: the two bosses (Duartz, Viciouz) and the story pieces.</summary>
-public class BossStoryTests : EngineTest {
+public class BossStoryTests : EngineTest
+{
     readonly List<GameObject> roots = new List<GameObject>();
     Attack biter;
     ObstacleLife bossLife;
@@ -19,7 +20,8 @@ public class BossStoryTests : EngineTest {
 
     // Builders: roots built inactive, activated in order by Up() as a scene load does.
 
-    GameObject Obj(string name, float x = 0, float y = 0, string tag = null, bool on = true) {
+    GameObject Obj(string name, float x = 0, float y = 0, string tag = null, bool on = true)
+    {
         var go = new GameObject(name);
         go.SetActive(false);
         go.transform.position = new Vector3(x, y, 0);
@@ -28,7 +30,8 @@ public class BossStoryTests : EngineTest {
         return go;
     }
 
-    static GameObject Child(GameObject parent, string name, bool on = true, float x = 0, float y = 0) {
+    static GameObject Child(GameObject parent, string name, bool on = true, float x = 0, float y = 0)
+    {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         go.transform.position = new Vector3(x, y, 0);
@@ -36,13 +39,15 @@ public class BossStoryTests : EngineTest {
         return go;
     }
 
-    void Up() {
+    void Up()
+    {
         Activate();
         foreach (var go in roots) go.SetActive(true);
         roots.Clear();
     }
 
-    static GameObject Prefab(string name, bool active, params System.Type[] types) {
+    static GameObject Prefab(string name, bool active, params System.Type[] types)
+    {
         var go = new GameObject(name);
         go.SetActive(false);
         foreach (var t in types) go.AddComponent(t);
@@ -51,13 +56,15 @@ public class BossStoryTests : EngineTest {
         return go;
     }
 
-    static T Effect<T>(string name) where T : Effect {
+    static T Effect<T>(string name) where T : Effect
+    {
         var e = Prefab(name, false, typeof(ParticleSystem), typeof(T)).GetComponent<T>();
         e.cgName = name;
         return e;
     }
 
-    static CircleCollider2D Col(GameObject go, float radius, bool trigger) {
+    static CircleCollider2D Col(GameObject go, float radius, bool trigger)
+    {
         var c = go.AddComponent<CircleCollider2D>();
         c.radius = radius;
         c.isTrigger = trigger;
@@ -68,7 +75,8 @@ public class BossStoryTests : EngineTest {
     static int Logged(string line) => Host.Logs.Count(l => l.Contains(line));
     static int Count(string prefix) => Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(prefix));
 
-    void World(Achievement achievement = null) {
+    void World(Achievement achievement = null)
+    {
         LevelCamera();
         Walls(-100, 100);
         if (achievement != null)
@@ -80,7 +88,8 @@ public class BossStoryTests : EngineTest {
         Up();
     }
 
-    static Achievement Ach(int untilComplete) {
+    static Achievement Ach(int untilComplete)
+    {
         var a = ScriptableObject.CreateInstance<Achievement>();
         a.key = "boss-" + System.Guid.NewGuid().ToString("N");
         a.untilComplete = untilComplete;
@@ -95,7 +104,8 @@ public class BossStoryTests : EngineTest {
         return p;
     }
 
-    void MakeBiter() {
+    void MakeBiter()
+    {
         var go = Obj("Biter", 0, 50);
         go.AddComponent<Rigidbody2D>().isKinematic = true;
         Col(go, 0.3f, true);
@@ -104,7 +114,8 @@ public class BossStoryTests : EngineTest {
         Up();
     }
 
-    void Hit(Component target, float damage = 1) {
+    void Hit(Component target, float damage = 1)
+    {
         biter.damage = damage;
         biter.transform.position = new Vector3(0, 50, 0);
         Run(0.05f);
@@ -112,7 +123,8 @@ public class BossStoryTests : EngineTest {
         Run(0.25f);
     }
 
-    static void Touch(Component who, Component what) {
+    static void Touch(Component who, Component what)
+    {
         Vector3 back = who.transform.position;
         who.transform.position = what.transform.position + Vector3.left * 1.2f;
         Run(0.1f);
@@ -120,7 +132,8 @@ public class BossStoryTests : EngineTest {
         Run(0.1f);
     }
 
-    Rigidbody2D Body(string name, float x, float y, string tag = null) {
+    Rigidbody2D Body(string name, float x, float y, string tag = null)
+    {
         var go = Obj(name, x, y, tag);
         Col(go, 0.3f, false);
         var body = go.AddComponent<Rigidbody2D>();
@@ -128,7 +141,8 @@ public class BossStoryTests : EngineTest {
         return body;
     }
 
-    static BossIntro Intro(GameObject owner) {
+    static BossIntro Intro(GameObject owner)
+    {
         var intro = Child(owner, "Boss Panel").AddComponent<BossIntro>();
         intro.panel = Child(owner, "Panel", false);
         intro.lifeBar = Child(owner, "Life Bar").AddComponent<Image>();
@@ -136,7 +150,8 @@ public class BossStoryTests : EngineTest {
         return intro;
     }
 
-    CreatureAI AI(string name, float x, bool on = true) {
+    CreatureAI AI(string name, float x, bool on = true)
+    {
         var go = Obj(name, x, 0, null, on);
         go.AddComponent<Rigidbody2D>();
         var ai = go.AddComponent<CreatureAI>();
@@ -149,7 +164,8 @@ public class BossStoryTests : EngineTest {
         return ai;
     }
 
-    Duartz Boss(Achievement achievement = null) {
+    Duartz Boss(Achievement achievement = null)
+    {
         World(achievement);
         var player = MakePlayer(20);
         MakeBiter();
@@ -184,7 +200,8 @@ public class BossStoryTests : EngineTest {
         d.pearlBody = Obj("Pearl", 0, 30).AddComponent<Rigidbody2D>();
         d.pearlPosition = d.pearlBody.transform;
         d.echinidaes = new List<Echinidae>();
-        for (int i = 0; i < 2; i++) {
+        for (int i = 0; i < 2; i++)
+        {
             var urchin = Obj("Urchin", -10 - i, 0).AddComponent<Echinidae>();
             urchin.body = urchin.gameObject.AddComponent<Rigidbody2D>();
             urchin.body.isKinematic = true;
@@ -207,14 +224,16 @@ public class BossStoryTests : EngineTest {
         return d;
     }
 
-    Duartz BossInFirstPhase(Achievement achievement = null) {
+    Duartz BossInFirstPhase(Achievement achievement = null)
+    {
         var d = Boss(achievement);
         Hit(bossLife);
         Run(1.5f);
         return d;
     }
 
-    Viciouz Vic(float x, Achievement achievement = null) {
+    Viciouz Vic(float x, Achievement achievement = null)
+    {
         World(achievement);
         MakePlayer(150);
         MakeBiter();
@@ -242,7 +261,8 @@ public class BossStoryTests : EngineTest {
         return v;
     }
 
-    QuestWall Wall(bool events, float y) {
+    QuestWall Wall(bool events, float y)
+    {
         var go = Obj("Wall", 0, y);
         var w = go.AddComponent<QuestWall>();
         w.body = go.AddComponent<Rigidbody2D>();
@@ -255,7 +275,8 @@ public class BossStoryTests : EngineTest {
         return w;
     }
 
-    PauseTimeline Timeline(TutorialStep step, bool on) {
+    PauseTimeline Timeline(TutorialStep step, bool on)
+    {
         var dir = Obj("Timeline").AddComponent<PlayableDirector>();
         var tut = dir.gameObject.AddComponent<Tutorial>();
         tut.playableDirector = dir;
@@ -270,7 +291,8 @@ public class BossStoryTests : EngineTest {
     // 1. Duartz
 
     [Fact]
-    public void Duartz_FirstHitStartsEncounter_IntroThenFirstPhase() {
+    public void Duartz_FirstHitStartsEncounter_IntroThenFirstPhase()
+    {
         var d = Boss();
         int phases = 0;
         d.OnFirstPhase.AddListener(() => phases++);
@@ -290,7 +312,8 @@ public class BossStoryTests : EngineTest {
     }
 
     [Fact]
-    public void Duartz_SecondPhaseOnce_ShellDropsUrchin_SpitsSwallowedAtPlayer_LaysMines() {
+    public void Duartz_SecondPhaseOnce_ShellDropsUrchin_SpitsSwallowedAtPlayer_LaysMines()
+    {
         var d = BossInFirstPhase();
         var rock = Body("Rock", 0, -20);
         int phases = 0;
@@ -323,7 +346,8 @@ public class BossStoryTests : EngineTest {
     }
 
     [Fact]
-    public void Duartz_HitPastBothThresholds_ThirdPhase_SwallowedPlayerHurtAndSpatUp_TickingMines_ThenDeath() {
+    public void Duartz_HitPastBothThresholds_ThirdPhase_SwallowedPlayerHurtAndSpatUp_TickingMines_ThenDeath()
+    {
         var achievement = Ach(1);
         var d = BossInFirstPhase(achievement);
         int phases = 0;
@@ -358,7 +382,8 @@ public class BossStoryTests : EngineTest {
     [InlineData(10, 80)] // left of the far player
     [InlineData(420, 300)] // right of it
     [InlineData(140, 140)] // within maxRange
-    public void Viciouz_StartEncounterOnce_MusicIntro_RangeCheckMovesNearerFarPlayer(float x, float expected) {
+    public void Viciouz_StartEncounterOnce_MusicIntro_RangeCheckMovesNearerFarPlayer(float x, float expected)
+    {
         var v = Vic(x);
         v.StartEncounter();
         v.StartEncounter();
@@ -374,7 +399,8 @@ public class BossStoryTests : EngineTest {
     }
 
     [Fact]
-    public void Viciouz_HitSleepsForSleepDuration_LifeOneAHit_DestroyedAndEndedOnce() {
+    public void Viciouz_HitSleepsForSleepDuration_LifeOneAHit_DestroyedAndEndedOnce()
+    {
         var a = Ach(5);
         var v = Vic(10, a);
         int destroyed = 0;
@@ -411,7 +437,8 @@ public class BossStoryTests : EngineTest {
     // 3. Ending
 
     [Fact]
-    public void Ending_StartEndingOnce_ActiveOutroCameraOnPair_BabiesEveryThreeSeconds() {
+    public void Ending_StartEndingOnce_ActiveOutroCameraOnPair_BabiesEveryThreeSeconds()
+    {
         World();
         var p = MakePlayer(0);
         var e = Obj("Ending").AddComponent<Ending>();
@@ -434,7 +461,8 @@ public class BossStoryTests : EngineTest {
         Assert.Equal(new Vector3(15, 0, 0), e.cam.transform.position);
         Assert.Contains("Outro Panel", UIManager.shownElements);
         var counts = new List<int>();
-        for (int i = 0; i < 4; i++, Run(3)) {
+        for (int i = 0; i < 4; i++, Run(3))
+        {
             Assert.Equal(Count("Hungry Baby"), Count("Love Baby"));
             counts.Add(Count("Love Baby"));
         }
@@ -445,7 +473,8 @@ public class BossStoryTests : EngineTest {
     // 4. Dialog
 
     [Fact]
-    public void Dialog_AfterReadyTouchPlaysBubblesInTurnLocked_ThenGivesControlBack() {
+    public void Dialog_AfterReadyTouchPlaysBubblesInTurnLocked_ThenGivesControlBack()
+    {
         World();
         var p = MakePlayer(-10);
         var ai = AI("Friend", 0);
@@ -487,7 +516,8 @@ public class BossStoryTests : EngineTest {
     // 5. Clam and pearl
 
     [Fact]
-    public void Clam_OnlyThePearlEntering_StopsAndMovesIntoIt() {
+    public void Clam_OnlyThePearlEntering_StopsAndMovesIntoIt()
+    {
         var clam = Obj("Clam");
         Col(clam, 1, true);
         var cb = clam.AddComponent<ClamBehaviour>();
@@ -506,7 +536,8 @@ public class BossStoryTests : EngineTest {
     }
 
     [Fact]
-    public void PearlAttach_AttachesToTouchingPlayer_ComesOffAboveMaxVelocity() {
+    public void PearlAttach_AttachesToTouchingPlayer_ComesOffAboveMaxVelocity()
+    {
         World();
         var p = MakePlayer(-7);
         var pearl = Body("Pearl", 0, 0, "Pearl");
@@ -533,7 +564,8 @@ public class BossStoryTests : EngineTest {
     // 6. Quest wall
 
     [Fact]
-    public void QuestWall_UnlockedOnPause_ShowsItself_CrumblesOnceOnTouch() {
+    public void QuestWall_UnlockedOnPause_ShowsItself_CrumblesOnceOnTouch()
+    {
         World();
         var p = MakePlayer(-5);
         QuestWall wall = Wall(true, 0), other = Wall(false, 20);
@@ -561,7 +593,8 @@ public class BossStoryTests : EngineTest {
     // 7. Tutorial timeline
 
     [Fact]
-    public void PauseTimeline_EachActivationCounts_PausesAtTheStep_NextStepResumes() {
+    public void PauseTimeline_EachActivationCounts_PausesAtTheStep_NextStepResumes()
+    {
         var pause = Timeline(TutorialStep.Eat, false);
         var dir = pause.playableDirector;
         Run(0.2f);
@@ -580,7 +613,8 @@ public class BossStoryTests : EngineTest {
     }
 
     [Fact]
-    public void PauseTimeline_AtTheTimelineStart_DoesNotPause() {
+    public void PauseTimeline_AtTheTimelineStart_DoesNotPause()
+    {
         var pause = Timeline(TutorialStep.Start, true);
         Assert.Equal(1, pause.timelineProgress);
         Assert.Equal(PlayState.Playing, pause.playableDirector.state);

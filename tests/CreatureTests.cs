@@ -4,6 +4,7 @@ using Xunit;
 using static SolveTec.Scenes;
 
 namespace SolveTec.Tests;
+
 public class CreatureTests : EngineTest
 {
     // Builders leave objects inactive; the test activates them as a scene load would.
@@ -71,7 +72,8 @@ public class CreatureTests : EngineTest
         go.AddComponent<ParticleSystem>();
         var e = go.AddComponent<T>();
         e.cgName = key;
-        if (e is EffectLabel l) {
+        if (e is EffectLabel l)
+        {
             l.label = go.AddComponent<TMPro.TextMeshPro>();
             l.spriteRenderer = go.AddComponent<SpriteRenderer>();
         }
@@ -553,7 +555,8 @@ public class CreatureTests : EngineTest
         var drop = zone.AddComponent<EchinidaeDrop>();
         drop.collisionLayers = LayerMask.GetMask("Player");
         var bodies = new[] { Urchin(10), Urchin(12) }.Select(u => u.GetComponent<Rigidbody2D>()).ToArray();
-        foreach (var b in bodies) {
+        foreach (var b in bodies)
+        {
             b.isKinematic = true;
             drop.echinidaes.Add(b.GetComponent<Echinidae>());
         }

@@ -75,7 +75,8 @@ namespace SolveTec.Tests
         {
             Collectable fragment = null, item = null;
             QuestCollect quest = null;
-            Load(() => {
+            Load(() =>
+            {
                 (fragment = Trigger<Collectable>(10)).type = CollectableType.Fragment;
                 (item = Trigger<Collectable>(20)).type = CollectableType.Item;
                 quest = Root("Quest").AddComponent<QuestCollect>();
@@ -111,7 +112,8 @@ namespace SolveTec.Tests
         [Fact]
         public void Speedup_ModifierTakesItselfOffAfterItsDuration()
         {
-            Load(() => {
+            Load(() =>
+            {
                 Speedup s = Trigger<Speedup>(10);
                 s.value = 20;
                 s.duration = 1;
@@ -134,7 +136,8 @@ namespace SolveTec.Tests
         public void QuestCompleted_ShowsInGuiAndBannerAndThePlayerCheers()
         {
             QuestArea area = null;
-            Load(() => {
+            Load(() =>
+            {
                 area = Trigger<QuestArea>(10);
                 area.questNumber = 1;
                 area.questName = "Find the cave";
@@ -159,12 +162,14 @@ namespace SolveTec.Tests
             QuestMultiArea multi = null;
             QuestObjectToArea drop = null;
             GameObject key = null;
-            Load(() => {
+            Load(() =>
+            {
                 multi = Root("Multi").AddComponent<QuestMultiArea>();
                 a = Trigger<QuestArea>(10);
                 b = Trigger<QuestArea>(20);
                 multi.areaQuests = new List<QuestArea> { a, b };
-                foreach (QuestArea q in multi.areaQuests) {
+                foreach (QuestArea q in multi.areaQuests)
+                {
                     q.multiAreaQuest = multi;
                     q.OnQuestCompletedEvent.AddListener(multi.CompleteQuest);
                 }
@@ -194,7 +199,8 @@ namespace SolveTec.Tests
             QuestEliminate eliminate = null;
             CreatureLife crab = null, shrimp = null;
             Attack enemy = null;
-            Load(() => {
+            Load(() =>
+            {
                 GameObject quests = Root("Quests");
                 damage = quests.AddComponent<QuestDamage>();
                 damage.damagedBy = "Mouth";
@@ -208,7 +214,8 @@ namespace SolveTec.Tests
                 enemy.attackType = DamageType.Bite;
                 crab = Prey(10, 3);
                 shrimp = Prey(20, 1);
-                foreach (CreatureLife c in new[] { crab, shrimp }) {
+                foreach (CreatureLife c in new[] { crab, shrimp })
+                {
                     c.OnDamaged.AddListener(damage.OnTargetDamaged);
                     c.OnDestroyed.AddListener(eat.OnTargetDestroyed);
                     c.OnDestroyed.AddListener(eliminate.OnTargetDestroyed);
@@ -253,7 +260,8 @@ namespace SolveTec.Tests
         {
             QuestSize size = null;
             QuestTime fast = null, slow = null;
-            Load(() => {
+            Load(() =>
+            {
                 GameObject quests = Root("Quests");
                 size = quests.AddComponent<QuestSize>();
                 size.untilComplete = 2;
@@ -280,7 +288,8 @@ namespace SolveTec.Tests
         /// <summary>Quest 1 done, 20 eaten, then the goal; returns the expected total.</summary>
         int FinishRun(float before = 0, Action more = null)
         {
-            Load(() => {
+            Load(() =>
+            {
                 QuestArea area = Trigger<QuestArea>(10);
                 area.questNumber = 1;
                 Trigger<GoalArea>(40);
@@ -349,7 +358,8 @@ namespace SolveTec.Tests
         public void PlayedAgain_TheBetterRunIsSaved_TheTrailFollowsTheNewFish_OldBannerAndWallStayStill()
         {
             List<QuestWall> walls = new List<QuestWall>();
-            Action more = () => {
+            Action more = () =>
+            {
                 Trigger<Speedup>(10).duration = 10;
                 QuestWall wall = Fill(Root("Wall", 30).AddComponent<QuestWall>());
                 wall.gameManagerEvents = true;
@@ -417,7 +427,8 @@ namespace SolveTec.Tests
         {
             CanvasTrack track = null;
             ProgressIndicator progress = null;
-            Load(() => {
+            Load(() =>
+            {
                 GameObject hud = Root("Hud");
                 track = Fill(hud.AddComponent<CanvasTrack>());
                 track.displayIcon.SetActive(false);

@@ -58,7 +58,8 @@ namespace SolveTec.Tests
             r.nextPriceLabel = Txt(); r.nextEvolvePriceLabel = Txt(); r.infoText = Txt(); r.nameText = Txt();
             r.addButton = new GameObject("add").AddComponent<Button>();
             r.onClickSound = Clip(); r.onFailSound = Clip();
-            if (ability) {
+            if (ability)
+            {
                 r.isAbility = true;
                 r.abilityLevel1 = Skill(type);
                 r.abilityLevel2 = Skill(type + "2");
@@ -76,9 +77,12 @@ namespace SolveTec.Tests
         static Hud MakeHud()
         {
             var go = Off("hud");
-            var h = new Hud {
-                adapts = go.AddComponent<AdaptPointsAvailable>(), evolves = go.AddComponent<EvolvePointsAvailable>(),
-                adaptReset = go.AddComponent<AdaptResetValue>(), evolveReset = go.AddComponent<EvolveResetValue>(),
+            var h = new Hud
+            {
+                adapts = go.AddComponent<AdaptPointsAvailable>(),
+                evolves = go.AddComponent<EvolvePointsAvailable>(),
+                adaptReset = go.AddComponent<AdaptResetValue>(),
+                evolveReset = go.AddComponent<EvolveResetValue>(),
                 stats = go.AddComponent<StatsGUI>()
             };
             h.adapts.availableAdaptsText = Txt(); h.adapts.iconTransform = Rect();
@@ -206,7 +210,8 @@ namespace SolveTec.Tests
         public void ShopIndicator_ShowsWhenAdaptsAffordMore(int score, int owned, bool shown)
         {
             Progress(score);
-            if (owned > 0) {
+            if (owned > 0)
+            {
                 PlayerStats.AddPassiveStat(new PassiveStat { type = "Life", price = owned, evolvePrice = 1 });
             }
             var go = Off("shop");
@@ -221,7 +226,8 @@ namespace SolveTec.Tests
         [Fact]
         public void Upgrade_BoughtStatsApplyToTheFishAtLevelStart()
         {
-            foreach (string type in new[] { "Life", "Attack", "Speed", "Size", "Ability" }) {
+            foreach (string type in new[] { "Life", "Attack", "Speed", "Size", "Ability" })
+            {
                 PlayerStats.AddPassiveStat(new PassiveStat { type = type, price = 1, evolvePrice = 1 });
             }
             Scenes.LevelCamera();
@@ -303,7 +309,8 @@ namespace SolveTec.Tests
         {
             var level = ScriptableObject.CreateInstance<Level>();
             level.levelKey = key;
-            if (starsRequired >= 0) {
+            if (starsRequired >= 0)
+            {
                 var star = level.starLock = ScriptableObject.CreateInstance<StarLock>();
                 star.starsRequired = starsRequired;
                 star.unlockClip = Clip();

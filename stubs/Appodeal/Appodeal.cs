@@ -57,17 +57,21 @@ namespace AppodealAds.Unity.Api
         /// <summary>Shows a loaded ad as if it were watched to its end, and unloads it; false when none is loaded.</summary>
         public static bool show(int adTypes)
         {
-            if ((adTypes & INTERSTITIAL) == INTERSTITIAL && isLoaded(INTERSTITIAL)) {
+            if ((adTypes & INTERSTITIAL) == INTERSTITIAL && isLoaded(INTERSTITIAL))
+            {
                 loaded &= ~INTERSTITIAL;
-                if (InterstitialListener != null) {
+                if (InterstitialListener != null)
+                {
                     InterstitialListener.onInterstitialShown();
                     InterstitialListener.onInterstitialClosed();
                 }
                 return true;
             }
-            if ((adTypes & REWARDED_VIDEO) == REWARDED_VIDEO && isLoaded(REWARDED_VIDEO)) {
+            if ((adTypes & REWARDED_VIDEO) == REWARDED_VIDEO && isLoaded(REWARDED_VIDEO))
+            {
                 loaded &= ~REWARDED_VIDEO;
-                if (RewardedVideoListener != null) {
+                if (RewardedVideoListener != null)
+                {
                     RewardedVideoListener.onRewardedVideoShown();
                     RewardedVideoListener.onRewardedVideoFinished(REWARD_AMOUNT, REWARD_NAME);
                     RewardedVideoListener.onRewardedVideoClosed(true);

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-namespace DG.Tweening {
+namespace DG.Tweening
+{
     public delegate void TweenCallback();
 
     public enum Ease { Linear, InSine, OutFlash }
@@ -14,11 +15,13 @@ namespace DG.Tweening {
 
     public enum ScrambleMode { None, Numerals }
 
-    public static class DOTween {
+    public static class DOTween
+    {
         /// <summary>When set, tweens created afterwards run on unscaled time.</summary>
         public static bool defaultTimeScaleIndependent;
 
-        public static Sequence Sequence() {
+        public static Sequence Sequence()
+        {
             var s = new Sequence();
             DOTweenRunner.Add(s);
             return s;
@@ -26,7 +29,8 @@ namespace DG.Tweening {
     }
 
     /// <summary>Base of tweeners and sequences. Tweens play as soon as they are made.</summary>
-    public abstract class Tween {
+    public abstract class Tween
+    {
         internal float duration;
         internal float elapsed;
         internal Ease ease = Ease.Linear;
@@ -38,13 +42,15 @@ namespace DG.Tweening {
         /// <summary>Shows the tween at time t (0..duration); false when it must stop silently.</summary>
         internal abstract bool Goto(float t);
 
-        internal void Finish() {
+        internal void Finish()
+        {
             finished = true;
             if (onComplete != null) onComplete();
         }
 
         /// <summary>Advances a free-running tween; true when it is over.</summary>
-        internal bool Step(float dt) {
+        internal bool Step(float dt)
+        {
             elapsed += dt;
             if (!Goto(Math.Min(elapsed, duration))) return true;
             if (elapsed < duration) return false;
@@ -52,10 +58,12 @@ namespace DG.Tweening {
             return true;
         }
 
-        internal static float Eval(Ease e, float p) {
+        internal static float Eval(Ease e, float p)
+        {
             if (p <= 0) return 0;
             if (p >= 1) return 1;
-            switch (e) {
+            switch (e)
+            {
                 case Ease.InSine: return 1 - (float)Math.Cos(p * Math.PI / 2);
                 // A quick rise that settles on the end value; the flashes themselves are not modelled.
                 case Ease.OutFlash: return 1 - (1 - p) * (1 - p);
@@ -65,18 +73,21 @@ namespace DG.Tweening {
     }
 
     /// <summary>A tween of one target's value. It reads its start value on its first update.</summary>
-    public class Tweener : Tween {
+    public class Tweener : Tween
+    {
         readonly Object target;
         readonly Func<Action<float>> begin;
         Action<float> apply;
 
-        internal Tweener(Object target, float duration, Func<Action<float>> begin) {
+        internal Tweener(Object target, float duration, Func<Action<float>> begin)
+        {
             this.target = target;
             this.duration = Math.Max(0, duration);
             this.begin = begin;
         }
 
-        internal override bool Goto(float t) {
+        internal override bool Goto(float t)
+        {
             if (target == null) return false;
             if (apply == null) apply = begin();
             apply(Eval(ease, duration > 0 ? t / duration : 1));
@@ -85,13 +96,16 @@ namespace DG.Tweening {
     }
 
     /// <summary>Plays its members at their places on its own timeline; the members never run alone.</summary>
-    public class Sequence : Tween {
+    public class Sequence : Tween
+    {
         readonly List<KeyValuePair<float, Tween>> items = new List<KeyValuePair<float, Tween>>();
 
-        internal Sequence() {
+        internal Sequence()
+        {
         }
 
-        public Sequence Insert(float atPosition, Tween t) {
+        public Sequence Insert(float atPosition, Tween t)
+        {
             DOTweenRunner.Remove(t);
             t.owner = this;
             items.Add(new KeyValuePair<float, Tween>(atPosition, t));
@@ -99,21 +113,26 @@ namespace DG.Tweening {
             return this;
         }
 
-        public Sequence Append(Tween t) {
+        public Sequence Append(Tween t)
+        {
             return Insert(duration, t);
         }
 
-        public Sequence PrependInterval(float interval) {
-            for (int i = 0; i < items.Count; i++) {
+        public Sequence PrependInterval(float interval)
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
                 items[i] = new KeyValuePair<float, Tween>(items[i].Key + interval, items[i].Value);
             }
             duration += interval;
             return this;
         }
 
-        internal override bool Goto(float t) {
+        internal override bool Goto(float t)
+        {
             float at = duration > 0 ? Eval(ease, t / duration) * duration : 0;
-            foreach (var item in items.ToArray()) {
+            foreach (var item in items.ToArray())
+            {
                 Tween m = item.Value;
                 if (m.finished || at < item.Key) continue;
                 float local = Math.Min(at - item.Key, m.duration);
@@ -124,21 +143,26 @@ namespace DG.Tweening {
         }
     }
 
-    public static class TweenSettingsExtensions {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween {
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
             t.ease = ease;
             return t;
         }
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween {
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
             t.onComplete = action;
             return t;
         }
     }
 
-    public static class TweenExtensions {
+    public static class TweenExtensions
+    {
         /// <summary>Tweens already play from the moment they are made, so this changes nothing.</summary>
-        public static T Play<T>(this T t) where T : Tween {
+        public static T Play<T>(this T t) where T : Tween
+        {
             return t;
         }
     }
@@ -147,12 +171,15 @@ namespace DG.Tweening {
     /// The hidden object that drives the tweens: made on first need (again after the old one was destroyed,
     /// which drops its tweens), kept across scene loads.
     /// </summary>
-    internal class DOTweenRunner : MonoBehaviour {
+    internal class DOTweenRunner : MonoBehaviour
+    {
         static DOTweenRunner instance;
         readonly List<Tween> tweens = new List<Tween>();
 
-        internal static void Add(Tween t) {
-            if (instance == null) {
+        internal static void Add(Tween t)
+        {
+            if (instance == null)
+            {
                 var go = new GameObject("[DOTween]");
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<DOTweenRunner>();
@@ -160,14 +187,18 @@ namespace DG.Tweening {
             instance.tweens.Add(t);
         }
 
-        internal static void Remove(Tween t) {
+        internal static void Remove(Tween t)
+        {
             if (instance != null) instance.tweens.Remove(t);
         }
 
-        void Update() {
+        void Update()
+        {
             // Callbacks may start or take tweens, so walk a copy.
-            foreach (Tween t in tweens.ToArray()) {
-                if (t.owner != null || t.finished) {
+            foreach (Tween t in tweens.ToArray())
+            {
+                if (t.owner != null || t.finished)
+                {
                     tweens.Remove(t);
                     continue;
                 }

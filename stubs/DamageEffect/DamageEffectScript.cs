@@ -28,9 +28,11 @@ namespace DamageEffect
             blinking = list;
             wasEnabled = new List<bool>();
             foreach (Renderer r in list) wasEnabled.Add(r.enabled);
-            for (float t = 0f; t < duration; t += blinkInterval) {
+            for (float t = 0f; t < duration; t += blinkInterval)
+            {
                 if (blinking != list) yield break;
-                foreach (Renderer r in list) {
+                foreach (Renderer r in list)
+                {
                     if (r != null) r.enabled = !r.enabled;
                 }
                 yield return new WaitForSeconds(blinkInterval);
@@ -46,7 +48,8 @@ namespace DamageEffect
         void Restore()
         {
             if (blinking == null) return;
-            for (int i = 0; i < blinking.Count; i++) {
+            for (int i = 0; i < blinking.Count; i++)
+            {
                 if (blinking[i] != null) blinking[i].enabled = wasEnabled[i];
             }
             blinking = null;

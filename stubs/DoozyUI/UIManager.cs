@@ -65,8 +65,12 @@ namespace DoozyUI
         public static void ShowNotification(string notificationName, float lifetime, bool addToNotificationQueue,
             string title, string message, Sprite icon)
         {
-            notifications.Add(new UINotificationRecord {
-                notificationName = notificationName, title = title, message = message, icon = icon
+            notifications.Add(new UINotificationRecord
+            {
+                notificationName = notificationName,
+                title = title,
+                message = message,
+                icon = icon
             });
         }
 
@@ -80,8 +84,10 @@ namespace DoozyUI
         static void SetShown(string elementName, string elementCategory, bool shown)
         {
             if (shown) shownElements.Add(elementName); else shownElements.Remove(elementName);
-            foreach (UIElement e in Object.FindObjectsOfType<UIElement>(true)) {
-                if (e.elementName == elementName && e.elementCategory == elementCategory) {
+            foreach (UIElement e in Object.FindObjectsOfType<UIElement>(true))
+            {
+                if (e.elementName == elementName && e.elementCategory == elementCategory)
+                {
                     if (shown) e.Show(); else e.Hide();
                 }
             }

@@ -24,7 +24,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         {
             float x = 0f, y = 0f;
             int n = 0;
-            foreach (Transform t in targets) {
+            foreach (Transform t in targets)
+            {
                 if (t == null) continue;
                 x += t.position.x;
                 y += t.position.y;
@@ -34,7 +35,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             x /= n;
             y /= n;
             ProCamera2DNumericBoundaries b = GetComponent<ProCamera2DNumericBoundaries>();
-            if (b != null) {
+            if (b != null)
+            {
                 if (b.UseLeftBoundary && x < b.LeftBoundary) x = b.LeftBoundary;
                 if (b.UseRightBoundary && x > b.RightBoundary) x = b.RightBoundary;
             }
@@ -56,8 +58,10 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         static ProCamera2DShake instance;
 
         /// <summary>The shake component in the scene.</summary>
-        public static ProCamera2DShake Instance {
-            get {
+        public static ProCamera2DShake Instance
+        {
+            get
+            {
                 if (instance == null) instance = FindObjectOfType<ProCamera2DShake>();
                 return instance;
             }

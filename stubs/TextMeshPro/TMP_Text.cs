@@ -3,10 +3,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace TMPro {
+namespace TMPro
+{
     /// <summary>Shared base of the UI text and the world-space text: a Graphic, so color and
     /// rectTransform come from there.</summary>
-    public abstract class TMP_Text : Graphic {
+    public abstract class TMP_Text : Graphic
+    {
         [SerializeField] private string m_text = "";
         [SerializeField] private float m_fontSize = 36f;
 
@@ -15,10 +17,12 @@ namespace TMPro {
     }
 
     /// <summary>Text on a UI canvas.</summary>
-    public class TextMeshProUGUI : TMP_Text {
+    public class TextMeshProUGUI : TMP_Text
+    {
     }
 
     /// <summary>Text placed in the world.</summary>
-    public class TextMeshPro : TMP_Text {
+    public class TextMeshPro : TMP_Text
+    {
     }
 }

@@ -9,8 +9,10 @@ namespace UnityEngine
         private static string _persistentDataPath;
 
         /// <summary>A folder beside the program unless the host set one (Host.SetPersistentDataPath); created on use.</summary>
-        public static string persistentDataPath {
-            get {
+        public static string persistentDataPath
+        {
+            get
+            {
                 string path = _persistentDataPath ?? Path.Combine(AppContext.BaseDirectory, "PersistentData");
                 Directory.CreateDirectory(path);
                 return path;

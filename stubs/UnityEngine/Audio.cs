@@ -29,8 +29,10 @@ namespace UnityEngine
         /// <summary>Clips given to PlayOneShot, in order (not Unity API; for the host).</summary>
         public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
-        public bool isPlaying {
-            get {
+        public bool isPlaying
+        {
+            get
+            {
                 if (!playing) return false;
                 if (loop || clip == null || clip.length <= 0f) return clip != null;
                 return Time.realtimeSinceStartup - startedAt < clip.length;

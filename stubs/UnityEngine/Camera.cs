@@ -8,8 +8,10 @@ namespace UnityEngine
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The enabled camera on an active GameObject tagged "MainCamera".</summary>
-        public static Camera main {
-            get {
+        public static Camera main
+        {
+            get
+            {
                 foreach (Camera cam in Host.SceneComponents<Camera>(false))
                     if (cam.enabled && cam.CompareTag("MainCamera")) return cam;
                 return null;

@@ -32,9 +32,11 @@ namespace UnityEngine
         private bool _enabled = true;
         internal bool enableSent;
 
-        public bool enabled {
+        public bool enabled
+        {
             get { return _enabled; }
-            set {
+            set
+            {
                 if (_enabled == value) return;
                 _enabled = value;
                 Host.EnabledChanged(this);

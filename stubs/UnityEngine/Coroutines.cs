@@ -44,7 +44,8 @@ namespace UnityEngine
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            if (owner == null || !owner.gameObject.activeInHierarchy || owner.gameObject.IsPrefab) {
+            if (owner == null || !owner.gameObject.activeInHierarchy || owner.gameObject.IsPrefab)
+            {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" +
                     (ReferenceEquals(owner, null) ? "null" : owner.name) + "' is inactive!");
                 return null;
@@ -58,12 +59,16 @@ namespace UnityEngine
         /// <summary>Runs the coroutine up to its next yield and records what it waits for.</summary>
         private static void Step(Coroutine c)
         {
-            while (true) {
+            while (true)
+            {
                 if (c.done) return;
                 bool more;
-                try {
+                try
+                {
                     more = c.routine.MoveNext();
-                } catch (Exception e) {
+                }
+                catch (Exception e)
+                {
                     Host.ReportException(e);
                     more = false;
                 }
@@ -75,13 +80,16 @@ namespace UnityEngine
                 c.waitingOn = null;
                 if (y is WaitForSeconds ws) c.untilTime = Time.time + ws.seconds;
                 else if (y is WaitForSecondsRealtime wr) c.untilRealtime = Time.realtimeSinceStartup + wr.seconds;
-                else if (y is IEnumerator nested) {
+                else if (y is IEnumerator nested)
+                {
                     Coroutine n = new Coroutine { owner = c.owner, routine = nested, parent = c };
                     c.waitingOn = n;
                     running.Add(n);
                     Step(n);
                     if (n.done) continue;
-                } else if (y is Coroutine other) {
+                }
+                else if (y is Coroutine other)
+                {
                     c.waitingOn = other;
                     if (other.done) continue;
                     other.parent = c;
@@ -109,12 +117,14 @@ namespace UnityEngine
         /// <summary>Resumes every coroutine whose wait is over, then fires due Invoke calls.</summary>
         internal static void Resume()
         {
-            foreach (Coroutine c in running.ToArray()) {
+            foreach (Coroutine c in running.ToArray())
+            {
                 if (c.done) continue;
                 if (c.owner == null || !c.owner.gameObject.activeInHierarchy) { c.done = true; running.Remove(c); continue; }
                 if (Ready(c)) Step(c);
             }
-            foreach (PendingInvoke i in invokes.ToArray()) {
+            foreach (PendingInvoke i in invokes.ToArray())
+            {
                 if (Time.time < i.due || Time.frameCount <= i.frame) continue;
                 invokes.Remove(i);
                 if (i.owner != null) Host.Call(i.owner, i.method, null, false);

@@ -33,8 +33,10 @@ namespace UnityEngine
 
         public bool activeSelf { get { return _activeSelf; } }
 
-        public bool activeInHierarchy {
-            get {
+        public bool activeInHierarchy
+        {
+            get
+            {
                 if (IsDestroyedInternal) return false;
                 Transform p = _transform.parent;
                 return _activeSelf && (ReferenceEquals(p, null) || p.gameObject.activeInHierarchy);
@@ -97,7 +99,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            for (Transform t = _transform; !ReferenceEquals(t, null); t = t.parent) {
+            for (Transform t = _transform; !ReferenceEquals(t, null); t = t.parent)
+            {
                 T found = t.gameObject.GetComponent<T>();
                 if (found != null) return found;
             }

@@ -32,7 +32,8 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             inFrame = true;
-            try {
+            try
+            {
                 Time.frameCount++;
                 Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
@@ -40,15 +41,19 @@ namespace UnityEngine
                 Time.timeSinceLevelLoad += Time.deltaTime;
                 Time.realtimeSinceStartup += deltaTime;
                 RunStarts();
-                if (Time.timeScale > 0f) {
+                if (Time.timeScale > 0f)
+                {
                     fixedAccumulator += Time.deltaTime;
-                    while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {
+                    while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
+                    {
                         fixedAccumulator -= Time.fixedDeltaTime;
                         Time.inFixedStep = true;
-                        try {
+                        try
+                        {
                             Broadcast("FixedUpdate");
                             Physics2D.Simulate(Time.fixedDeltaTime);
-                        } finally { Time.inFixedStep = false; }
+                        }
+                        finally { Time.inFixedStep = false; }
                     }
                 }
                 Broadcast("Update");
@@ -58,7 +63,9 @@ namespace UnityEngine
                 Renderer.UpdateVisibility();
                 GUI.BeginFrame();
                 Broadcast("OnGUI");
-            } finally {
+            }
+            finally
+            {
                 inFrame = false;
             }
             FinishPending();
@@ -96,10 +103,12 @@ namespace UnityEngine
             inFrame = false;
             loading = 0;
             pendingDestroy.Clear();
-            foreach (GameObject go in SceneObjects()) {
+            foreach (GameObject go in SceneObjects())
+            {
                 if (!go.IsDestroyedInternal && ReferenceEquals(go.transform.parent, null)) DestroyNow(go);
             }
-            foreach (GameObject go in allObjects.ToArray()) {
+            foreach (GameObject go in allObjects.ToArray())
+            {
                 go.IsDestroyedInternal = true;
                 foreach (Component c in go.components) c.IsDestroyedInternal = true;
             }
@@ -131,7 +140,8 @@ namespace UnityEngine
         internal static List<T> SceneComponents<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
-            foreach (GameObject go in allObjects) {
+            foreach (GameObject go in allObjects)
+            {
                 if (go.IsDestroyedInternal || go.IsPrefab || (!includeInactive && !go.activeInHierarchy)) continue;
                 foreach (Component c in go.components) if (c is T t && !c.IsDestroyedInternal) list.Add(t);
             }
@@ -151,10 +161,12 @@ namespace UnityEngine
             var key = (type, name, withArg);
             if (methodCache.TryGetValue(key, out MethodInfo found)) return found;
             found = null;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
                 MethodInfo zero = null, one = null;
                 bool declared = false;
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) {
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+                {
                     if (m.Name != name) continue;
                     declared = true;
                     int n = m.GetParameters().Length;
@@ -171,12 +183,17 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(mb.GetType(), name, withArg);
             if (m == null) return;
-            try {
+            try
+            {
                 object result = m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
                 if (result is IEnumerator routine) mb.StartCoroutine(routine);
-            } catch (TargetInvocationException e) {
+            }
+            catch (TargetInvocationException e)
+            {
                 ReportException(e.InnerException ?? e);
-            } catch (ArgumentException e) {
+            }
+            catch (ArgumentException e)
+            {
                 ReportException(e);
             }
         }
@@ -201,9 +218,11 @@ namespace UnityEngine
 
         private static void RunStarts()
         {
-            for (int pass = 0; pass < 10; pass++) {
+            for (int pass = 0; pass < 10; pass++)
+            {
                 bool any = false;
-                foreach (MonoBehaviour mb in SceneComponents<MonoBehaviour>(false)) {
+                foreach (MonoBehaviour mb in SceneComponents<MonoBehaviour>(false))
+                {
                     if (mb.started || !Live(mb)) continue;
                     mb.started = true;
                     any = true;
@@ -235,12 +254,14 @@ namespace UnityEngine
         internal static void ActivateComponent(Component c)
         {
             if (c.IsDestroyedInternal || !c.gameObject.activeInHierarchy) return;
-            if (!c.awoken) {
+            if (!c.awoken)
+            {
                 c.awoken = true;
                 c.EngineAwake();
                 if (c is MonoBehaviour a) Call(a, "Awake", null, false);
             }
-            if (c is MonoBehaviour mb && mb.enabled && !mb.enableSent && !mb.IsDestroyedInternal && mb.gameObject.activeInHierarchy) {
+            if (c is MonoBehaviour mb && mb.enabled && !mb.enableSent && !mb.IsDestroyedInternal && mb.gameObject.activeInHierarchy)
+            {
                 mb.enableSent = true;
                 Call(mb, "OnEnable", null, false);
             }
@@ -248,9 +269,11 @@ namespace UnityEngine
 
         private static void Deactivate(GameObject go)
         {
-            foreach (Component c in go.components.ToArray()) {
+            foreach (Component c in go.components.ToArray())
+            {
                 if (!(c is MonoBehaviour mb)) continue;
-                if (mb.enableSent) {
+                if (mb.enableSent)
+                {
                     mb.enableSent = false;
                     Call(mb, "OnDisable", null, false);
                 }
@@ -262,10 +285,13 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             if (!(b is MonoBehaviour mb) || mb.IsDestroyedInternal || mb.gameObject.IsPrefab) return;
-            if (mb.enabled && !mb.enableSent && mb.awoken && mb.gameObject.activeInHierarchy) {
+            if (mb.enabled && !mb.enableSent && mb.awoken && mb.gameObject.activeInHierarchy)
+            {
                 mb.enableSent = true;
                 Call(mb, "OnEnable", null, false);
-            } else if (!mb.enabled && mb.enableSent) {
+            }
+            else if (!mb.enabled && mb.enableSent)
+            {
                 mb.enableSent = false;
                 Call(mb, "OnDisable", null, false);
             }
@@ -276,21 +302,26 @@ namespace UnityEngine
         internal static void Destroy(Object obj)
         {
             if (obj == null) return;
-            if (inFrame || loading > 0) {
+            if (inFrame || loading > 0)
+            {
                 if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
-            } else {
+            }
+            else
+            {
                 DestroyNow(obj);
             }
         }
 
         internal static void FinishPending()
         {
-            while (pendingDestroy.Count > 0) {
+            while (pendingDestroy.Count > 0)
+            {
                 Object o = pendingDestroy[0];
                 pendingDestroy.RemoveAt(0);
                 DestroyNow(o);
             }
-            if (SceneManager.pendingScene != null && loading == 0) {
+            if (SceneManager.pendingScene != null && loading == 0)
+            {
                 string name = SceneManager.pendingScene;
                 SceneManager.pendingScene = null;
                 SceneManager.LoadNow(name);
@@ -300,15 +331,22 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;
-            if (obj is GameObject go) {
+            if (obj is GameObject go)
+            {
                 if (!go.IsPrefab && go.activeInHierarchy) Deactivate(go);
                 DestroyTree(go);
                 go.transform.DetachFromParent();
-            } else if (obj is Transform) {
+            }
+            else if (obj is Transform)
+            {
                 Debug.LogError("Destroying the transform component is not allowed.");
-            } else if (obj is Component c) {
-                if (c is MonoBehaviour mb) {
-                    if (mb.enableSent) {
+            }
+            else if (obj is Component c)
+            {
+                if (c is MonoBehaviour mb)
+                {
+                    if (mb.enableSent)
+                    {
                         mb.enableSent = false;
                         Call(mb, "OnDisable", null, false);
                     }
@@ -317,7 +355,9 @@ namespace UnityEngine
                 }
                 c.IsDestroyedInternal = true;
                 c.gameObject.components.Remove(c);
-            } else {
+            }
+            else
+            {
                 obj.IsDestroyedInternal = true;
             }
         }
@@ -325,8 +365,10 @@ namespace UnityEngine
         private static void DestroyTree(GameObject go)
         {
             if (go.IsDestroyedInternal) return;
-            foreach (Component c in go.components.ToArray()) {
-                if (c is MonoBehaviour mb && !mb.IsDestroyedInternal) {
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.IsDestroyedInternal)
+                {
                     if (mb.awoken && !go.IsPrefab) Call(mb, "OnDestroy", null, false);
                     Coroutines.StopAll(mb);
                 }

@@ -18,7 +18,8 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            switch (layerName) {
+            switch (layerName)
+            {
                 case "Default": return 0;
                 case "TransparentFX": return 1;
                 case "Ignore Raycast": return 2;
@@ -36,7 +37,8 @@ namespace UnityEngine
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
-            foreach (string name in layerNames) {
+            foreach (string name in layerNames)
+            {
                 int layer = NameToLayer(name);
                 if (layer >= 0) m |= 1 << layer;
             }

@@ -9,13 +9,16 @@ namespace UnityEngine
         private string _name = "";
         internal bool IsDestroyedInternal;
 
-        public string name {
-            get {
+        public string name
+        {
+            get
+            {
                 Component c = this as Component;
                 if (!ReferenceEquals(c, null) && !ReferenceEquals(c.go, null)) return c.go.name;
                 return _name;
             }
-            set {
+            set
+            {
                 Component c = this as Component;
                 if (!ReferenceEquals(c, null) && !ReferenceEquals(c.go, null)) c.go.name = value;
                 else _name = value;
@@ -81,7 +84,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
             List<Object> list = new List<Object>();
-            foreach (GameObject go in Host.SceneObjects()) {
+            foreach (GameObject go in Host.SceneObjects())
+            {
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) list.Add(go);
                 foreach (Component c in go.components)

@@ -29,7 +29,8 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (!isKinematic) {
+            if (!isKinematic)
+            {
                 velocity += force / mass * dt;
                 velocity *= 1f / (1f + drag * dt);
                 transform.position += (Vector3)(velocity * dt);
@@ -51,8 +52,10 @@ namespace UnityEngine
 
         internal Vector2 WorldCenter { get { return transform.position; } }
 
-        internal float WorldRadius {
-            get {
+        internal float WorldRadius
+        {
+            get
+            {
                 Vector3 s = transform.lossyScale;
                 return LocalRadius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
             }
@@ -121,8 +124,10 @@ namespace UnityEngine
             for (int i = 0; i < cols.Count; i++) bodies[i] = cols[i].attachedRigidbody;
 
             var now = new Dictionary<(Collider2D, Collider2D), Contact>();
-            for (int i = 0; i < cols.Count; i++) {
-                for (int j = i + 1; j < cols.Count; j++) {
+            for (int i = 0; i < cols.Count; i++)
+            {
+                for (int j = i + 1; j < cols.Count; j++)
+                {
                     Collider2D a = cols[i], b = cols[j];
                     Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (a.gameObject == b.gameObject || (ra != null && ra == rb)) continue;
@@ -138,18 +143,23 @@ namespace UnityEngine
 
             var previous = contacts;
             contacts = now;
-            foreach (var pair in previous) {
+            foreach (var pair in previous)
+            {
                 if (now.ContainsKey(pair.Key) || !pair.Value.trigger) continue;
                 SendTrigger(pair.Value.a, pair.Value.b, "OnTriggerExit2D");
                 SendTrigger(pair.Value.b, pair.Value.a, "OnTriggerExit2D");
             }
-            foreach (var pair in now) {
+            foreach (var pair in now)
+            {
                 if (previous.ContainsKey(pair.Key)) continue;
                 Contact c = pair.Value;
-                if (c.trigger) {
+                if (c.trigger)
+                {
                     SendTrigger(c.a, c.b, "OnTriggerEnter2D");
                     SendTrigger(c.b, c.a, "OnTriggerEnter2D");
-                } else {
+                }
+                else
+                {
                     SendCollision(c.a, c.b);
                     SendCollision(c.b, c.a);
                 }
@@ -174,7 +184,8 @@ namespace UnityEngine
         static void SendCollision(Collider2D self, Collider2D other)
         {
             if (self == null || other == null) return;
-            Collision2D c = new Collision2D {
+            Collision2D c = new Collision2D
+            {
                 collider = other,
                 rigidbody = other.attachedRigidbody
             };
@@ -186,7 +197,8 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
         {
             var found = new List<Collider2D>();
-            foreach (Collider2D c in LiveColliders()) {
+            foreach (Collider2D c in LiveColliders())
+            {
                 if (!InMask(c, layerMask)) continue;
                 float r = radius + c.WorldRadius;
                 if ((c.WorldCenter - point).sqrMagnitude <= r * r) found.Add(c);
@@ -201,15 +213,19 @@ namespace UnityEngine
             Vector2 d = direction.normalized;
             if (d == Vector2.zero) return best;
             float bestT = float.PositiveInfinity;
-            foreach (Collider2D c in LiveColliders()) {
+            foreach (Collider2D c in LiveColliders())
+            {
                 if (!InMask(c, layerMask)) continue;
                 Vector2 m = origin - c.WorldCenter;
                 float r = c.WorldRadius;
                 float cc = m.sqrMagnitude - r * r;
                 float t;
-                if (cc <= 0f) {
+                if (cc <= 0f)
+                {
                     t = 0f;
-                } else {
+                }
+                else
+                {
                     float bb = Vector2.Dot(m, d);
                     float disc = bb * bb - cc;
                     if (bb > 0f || disc < 0f) continue;

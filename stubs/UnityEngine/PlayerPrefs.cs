@@ -20,12 +20,15 @@ namespace UnityEngine
         }
 
         /// <summary>Values are read back from the file on first use; each line is "type key value", escaped.</summary>
-        private static Dictionary<string, object> Values {
-            get {
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
                 if (values != null) return values;
                 values = new Dictionary<string, object>();
                 if (!File.Exists(FilePath)) return values;
-                foreach (string line in File.ReadAllLines(FilePath)) {
+                foreach (string line in File.ReadAllLines(FilePath))
+                {
                     string[] parts = line.Split(' ');
                     if (parts.Length != 3) continue;
                     string key = Uri.UnescapeDataString(parts[1]), value = Uri.UnescapeDataString(parts[2]);

@@ -29,15 +29,20 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        public Vector3 eulerAngles {
-            get {
+        public Vector3 eulerAngles
+        {
+            get
+            {
                 float m12 = 2f * (y * z - w * x);
                 float ex, ey, ez;
-                if (Math.Abs(m12) < 0.99999f) {
+                if (Math.Abs(m12) < 0.99999f)
+                {
                     ex = (float)Math.Asin(-m12);
                     ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
                     ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                } else {
+                }
+                else
+                {
                     ex = m12 < 0f ? Mathf.PI / 2f : -Mathf.PI / 2f;
                     ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
                     ez = 0f;

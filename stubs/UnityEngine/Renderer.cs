@@ -16,8 +16,10 @@ namespace UnityEngine
 
         public bool isVisible { get; private set; }
 
-        public Bounds bounds {
-            get {
+        public Bounds bounds
+        {
+            get
+            {
                 Vector3 s = transform.lossyScale;
                 return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
             }
@@ -30,22 +32,26 @@ namespace UnityEngine
         {
             Camera cam = Camera.main;
             var now = new List<Renderer>();
-            if (cam != null) {
+            if (cam != null)
+            {
                 Vector3 c = cam.transform.position;
                 float hh = cam.orthographicSize, hw = hh * cam.aspect;
-                foreach (Renderer r in Host.SceneComponents<Renderer>(false)) {
+                foreach (Renderer r in Host.SceneComponents<Renderer>(false))
+                {
                     if (!r.enabled) continue;
                     Bounds b = r.bounds;
                     if (b.max.x >= c.x - hw && b.min.x <= c.x + hw && b.max.y >= c.y - hh && b.min.y <= c.y + hh)
                         now.Add(r);
                 }
             }
-            foreach (Renderer r in visible.ToArray()) {
+            foreach (Renderer r in visible.ToArray())
+            {
                 if (now.Contains(r)) continue;
                 visible.Remove(r);
                 r.isVisible = false;
             }
-            foreach (Renderer r in now) {
+            foreach (Renderer r in now)
+            {
                 if (visible.Contains(r)) continue;
                 visible.Add(r);
                 r.isVisible = true;

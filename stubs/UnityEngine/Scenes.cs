@@ -27,7 +27,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads at the end of the current frame when called from a script, at once from the host.</summary>
         public static void LoadScene(string sceneName)
         {
-            if (sceneName == null || !builders.ContainsKey(sceneName)) {
+            if (sceneName == null || !builders.ContainsKey(sceneName))
+            {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
@@ -38,22 +39,31 @@ namespace UnityEngine.SceneManagement
         internal static void LoadNow(string sceneName)
         {
             Host.loading++;
-            try {
+            try
+            {
                 foreach (GameObject go in Host.SceneObjects())
                     if (!go.IsDestroyedInternal && ReferenceEquals(go.transform.parent, null) && !go.dontDestroyOnLoad) Host.DestroyNow(go);
                 Time.timeSinceLevelLoad = 0f;
                 active = new Scene(sceneName);
-                try {
+                try
+                {
                     builders[sceneName]();
-                } catch (Exception e) {
+                }
+                catch (Exception e)
+                {
                     Host.ReportException(e);
                 }
-                try {
+                try
+                {
                     sceneLoaded?.Invoke(active, LoadSceneMode.Single);
-                } catch (Exception e) {
+                }
+                catch (Exception e)
+                {
                     Host.ReportException(e);
                 }
-            } finally {
+            }
+            finally
+            {
                 Host.loading--;
             }
             Host.FinishPending();

@@ -51,9 +51,12 @@ namespace UnityEngine
 
         private static object NewInstance(Type t)
         {
-            try {
+            try
+            {
                 return Activator.CreateInstance(t, true);
-            } catch (MissingMethodException) {
+            }
+            catch (MissingMethodException)
+            {
                 return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             }
         }
@@ -64,9 +67,11 @@ namespace UnityEngine
 
         private static void InitFields(object obj, int depth)
         {
-            for (Type t = obj.GetType(); t != null && t != typeof(object); t = t.BaseType) {
+            for (Type t = obj.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
                 if (IsCoreBase(t)) continue;
-                foreach (FieldInfo f in t.GetFields(Declared)) {
+                foreach (FieldInfo f in t.GetFields(Declared))
+                {
                     if (!IsSerializedField(f) || f.GetValue(obj) != null) continue;
                     Type ft = f.FieldType;
                     if (ft.IsValueType || typeof(Object).IsAssignableFrom(ft)) continue;
@@ -74,7 +79,8 @@ namespace UnityEngine
                     if (ft == typeof(string)) value = "";
                     else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType) value = Activator.CreateInstance(ft);
-                    else if (depth < 7) {
+                    else if (depth < 7)
+                    {
                         value = NewInstance(ft);
                         InitFields(value, depth + 1);
                     }
@@ -94,10 +100,13 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
             Transform rt = root.transform;
             if (!ReferenceEquals(parent, null)) rt.SetParent(parent, false);
-            if (setPos) {
+            if (setPos)
+            {
                 rt.position = pos;
                 rt.rotation = rot;
-            } else if (ReferenceEquals(parent, null)) {
+            }
+            else if (ReferenceEquals(parent, null))
+            {
                 rt.position = srcRoot.transform.position;
                 rt.rotation = srcRoot.transform.rotation;
             }
@@ -116,7 +125,8 @@ namespace UnityEngine
             map[src.transform] = go.transform;
             go.transform.CopyFrom(src.transform);
             if (!ReferenceEquals(parent, null)) go.transform.SetParent(parent, false);
-            foreach (Component c in src.components) {
+            foreach (Component c in src.components)
+            {
                 if (c is Transform || c.IsDestroyedInternal) continue;
                 Component cc = (Component)NewInstance(c.GetType());
                 cc.go = go;
@@ -129,11 +139,13 @@ namespace UnityEngine
 
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
-            for (Type t = src.GetType(); t != null && t != typeof(object); t = t.BaseType) {
+            for (Type t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
                 if (t == typeof(Behaviour)) { ((Behaviour)dst).enabled = ((Behaviour)src).enabled; continue; }
                 if (IsCoreBase(t)) continue;
                 bool script = IsScriptType(t);
-                foreach (FieldInfo f in t.GetFields(Declared)) {
+                foreach (FieldInfo f in t.GetFields(Declared))
+                {
                     if (f.IsLiteral || f.IsNotSerialized || (script && !IsSerializedField(f))) continue;
                     f.SetValue(dst, CloneValue(f.GetValue(src), map, depth));
                 }
@@ -146,18 +158,21 @@ namespace UnityEngine
             if (v is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
             Type t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || t.IsValueType || v is string) return v;
-            if (v is Array a) {
+            if (v is Array a)
+            {
                 Array n = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++) n.SetValue(CloneValue(a.GetValue(i), map, depth), i);
                 return n;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
                 IList n = (IList)Activator.CreateInstance(t);
                 foreach (object x in (IList)v) n.Add(CloneValue(x, map, depth));
                 return n;
             }
             if (t.IsGenericType && t.Namespace == "System.Collections.Generic") return Activator.CreateInstance(t);
-            if (depth < 10 && IsSerializableType(t)) {
+            if (depth < 10 && IsSerializableType(t))
+            {
                 object n = NewInstance(t);
                 CopyFields(v, n, map, depth + 1);
                 return n;

@@ -16,39 +16,47 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Vector3 position {
+        public Vector3 position
+        {
             get { return ReferenceEquals(_parent, null) ? localPosition : _parent.TransformPoint(localPosition); }
             set { localPosition = ReferenceEquals(_parent, null) ? value : _parent.InverseTransformPoint(value); }
         }
 
-        public Quaternion rotation {
+        public Quaternion rotation
+        {
             get { return ReferenceEquals(_parent, null) ? localRotation : _parent.rotation * localRotation; }
             set { localRotation = ReferenceEquals(_parent, null) ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles {
+        public Vector3 eulerAngles
+        {
             get { return rotation.eulerAngles; }
         }
 
-        public Vector3 lossyScale {
+        public Vector3 lossyScale
+        {
             get { return ReferenceEquals(_parent, null) ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
 
         /// <summary>The x axis in world space; setting it turns the object about z (the 2D case).</summary>
-        public Vector3 right {
+        public Vector3 right
+        {
             get { return rotation * Vector3.right; }
             set { rotation = Quaternion.Euler(0f, 0f, (float)(Math.Atan2(value.y, value.x) * 180.0 / Math.PI)); }
         }
 
-        public Vector3 up {
+        public Vector3 up
+        {
             get { return rotation * Vector3.up; }
         }
 
-        public Transform parent {
+        public Transform parent
+        {
             get { return _parent; }
         }
 
-        public Transform root {
+        public Transform root
+        {
             get { Transform t = this; while (!ReferenceEquals(t._parent, null)) t = t._parent; return t; }
         }
 
@@ -65,7 +73,8 @@ namespace UnityEngine
             if (!ReferenceEquals(_parent, null)) _parent.children.Remove(this);
             _parent = p;
             if (!ReferenceEquals(p, null)) p.children.Add(this);
-            if (worldPositionStays) {
+            if (worldPositionStays)
+            {
                 position = pos;
                 rotation = rot;
                 Vector3 ps = ReferenceEquals(p, null) ? Vector3.one : p.lossyScale;

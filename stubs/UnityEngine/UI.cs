@@ -43,9 +43,11 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         /// <summary>Setting a new value invokes onValueChanged, as in Unity.</summary>
-        public bool isOn {
+        public bool isOn
+        {
             get { return _isOn; }
-            set {
+            set
+            {
                 if (_isOn == value) return;
                 _isOn = value;
                 onValueChanged.Invoke(value);

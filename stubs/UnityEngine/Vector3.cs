@@ -22,7 +22,8 @@ namespace UnityEngine
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public Vector3 normalized {
+        public Vector3 normalized
+        {
             get { float m = magnitude; return m > 1e-5f ? new Vector3(x / m, y / m, z / m) : zero; }
         }
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
