@@ -64,6 +64,8 @@ namespace SolveTec {
             updatedProgress = new List<AchievementProgress>();
 
             achievementMap = new Dictionary<string, AchievementProgressPair>();
+            totalAvailablePoints = 0;
+            currentTotalScore = 0;
 
             var savedProgress = LocalRepository.Instance.GetAll<AchievementProgress>().ToList();
 

@@ -214,7 +214,8 @@ namespace SolveTec
                     {
                         if (deActivateCreature)
                         {
-                            if (time > deActivationTime)
+                            // Without a spawn point nothing could wake it again, so it stays out.
+                            if (time > deActivationTime && spawnPoint != null)
                             {
                                 // Park the spawn point where the creature was last seen before
                                 // disabling, so it reappears from that spot.

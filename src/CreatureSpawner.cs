@@ -57,12 +57,13 @@ namespace SolveTec
 
         /// <summary>
         /// Visits every pool in turn and every spawn point within it, waiting spawnInterval after
-        /// each. A spawnDuration of 0 means it runs until stopped.
+        /// each. A spawnDuration of 0 means it runs until stopped; with no pool or no spawn point it
+        /// ends at once, as a pass would never wait.
         /// </summary>
         public IEnumerator SpawnRoutine()
         {
             float duration = 0;
-            while (isSpawning)
+            while (isSpawning && pools.Count > 0 && spawnTransforms.Count > 0)
             {
                 foreach (ObjectPooler pool in pools)
                 {

@@ -46,7 +46,7 @@ namespace SolveTec
         private void OnTriggerEnter2D(Collider2D collision)
         {
             // Only starts once SetReady has been called and at most until CompleteDialog marks it
-            // delivered.
+            // delivered; a started talk clears isReady, so touching again while it runs starts none.
             if (collision.gameObject.tag == "Player" && isReady && !delivered)
             {
                 StartCoroutine(StartConversation());
@@ -67,6 +67,7 @@ namespace SolveTec
 
         public IEnumerator StartConversation()
         {
+            isReady = false;
             // Locks the creature and disables player input so neither moves while the talk runs.
             ai.actionLocked = true;
             player.inputController.enabled = false;

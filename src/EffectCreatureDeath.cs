@@ -23,6 +23,11 @@ namespace SolveTec
         {
             // Settings are written to the pooled copy, not to this template.
             GameObject currentEffect = GetPool().GetPooledObject();
+            // The pool may return null, and then no effect is shown.
+            if (currentEffect == null)
+            {
+                return;
+            }
             currentEffect.transform.position = creature.cTransform.position;
 
             EffectCreatureDeath effect = currentEffect.GetComponent<EffectCreatureDeath>();

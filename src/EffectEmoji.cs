@@ -29,7 +29,7 @@ namespace SolveTec
             }
             else
             {
-                // With no linked object it counts down, and the field is not reset on reuse.
+                // With no linked object it counts down from the time StartEffect set on this use.
                 deActivationTime -= Time.deltaTime;
 
                 if (deActivationTime < 0)
@@ -57,6 +57,7 @@ namespace SolveTec
                 // disable.
                 newEmojiEffect.displayDuration = duration;
                 newEmojiEffect.linkedObject = linkedObject;
+                newEmojiEffect.deActivationTime = deActivationTime;
                 // Shares the template's pool so later calls from the copy reuse the same objects.
                 newEmojiEffect.pool = this.pool;
 

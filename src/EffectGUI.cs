@@ -21,6 +21,11 @@ namespace SolveTec
             var pool = GetPool(parent);
 
             var currentLabel = pool.GetPooledObject();
+            // The pool may return null, and then no label is shown.
+            if (currentLabel == null)
+            {
+                return;
+            }
             currentLabel.SetActive(true);
             currentLabel.transform.position = parent.position;
             TextMeshProUGUI tmpText = currentLabel.GetComponent<TextMeshProUGUI>();

@@ -23,6 +23,11 @@ namespace SolveTec
         public void StartEffect(string value, Vector3 effectPosition, Sprite sprite = null, EffectColor color = EffectColor.White, float size = 2f, Direction direction = Direction.Up)
         {
             GameObject curr = GetPool().GetPooledObject();
+            // The pool may return null, and then no label is shown.
+            if (curr == null)
+            {
+                return;
+            }
             curr.transform.position = effectPosition;
             curr.SetActive(true);
 

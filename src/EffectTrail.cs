@@ -8,6 +8,11 @@ namespace SolveTec
          public void StartEffect(Transform parent, float duration)
         {
             GameObject effect = GetPool(parent).GetPooledObject();
+            // The pool may return null, and then no trail is shown.
+            if (effect == null)
+            {
+                return;
+            }
             EffectTrail trail = effect.GetComponent<EffectTrail>();
             // The duration is written onto the pooled instance before SetActive, so it is already
             // set when the object becomes active.

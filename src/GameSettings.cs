@@ -39,11 +39,13 @@ namespace SolveTec
             ShowRateDialogCount = PlayerPrefs.GetInt("SHOW_RATE_DIALOG", 0);
             HasRated        = PlayerPrefs.GetInt("HAS_RATED", 0);
 
-            // Spin, PrimaryAbility, SecondaryAbility and LastCompletedLevel are not loaded here,
-            // so they read as default until set this session.
             Dash            = PlayerPrefs.GetInt("DASH", 0);
             Blaster         = PlayerPrefs.GetInt("BLASTER", 0);
             Bubble          = PlayerPrefs.GetInt("BUBBLE", 0);
+            Spin            = PlayerPrefs.GetInt("SPIN", 0);
+            PrimaryAbility  = PlayerPrefs.GetString("PRIMARY_ABILITY", string.Empty);
+            SecondaryAbility = PlayerPrefs.GetString("SECONDARY_ABILITY", string.Empty);
+            LastCompletedLevel = PlayerPrefs.GetString("LAST_COMPLETED_PLAYED", string.Empty);
         }
 
         #endregion

@@ -62,8 +62,8 @@ namespace SolveTec
         [SerializeField]
         private float size = 0;
         /// <summary>
-        /// Index into levelCaps; AddScore reads levelCaps[sizeLevel], so this must stay below
-        /// levelCaps.Length while scoring.
+        /// Index into levelCaps; past the last cap it equals levelCaps.Length and scoring raises it
+        /// no further.
         /// </summary>
         private int sizeLevel = 0;
         // Caps for each level, cap being the score required to reach the next level
@@ -207,7 +207,7 @@ namespace SolveTec
             }
 
             // Check if player has exceeded the cap for the next level yet.
-            if (score >= levelCaps[sizeLevel])
+            if (sizeLevel < levelCaps.Length && score >= levelCaps[sizeLevel])
             {
                 // Add size for growth
                 AddSize(this.sizeMultiplier);

@@ -86,7 +86,7 @@ namespace SolveTec
             LocalRepository.Instance.Insert<PassiveStat>(passiveStat);
             // Reloaded from the repository rather than appended, so the cache holds exactly what
             // was stored.
-            passiveStatList.Clear();
+            PassiveStatList.Clear();
             passiveStatList = LocalRepository.Instance.GetAll<PassiveStat>().ToList();
             if (OnPassiveStatUpdated != null)
             {
@@ -99,7 +99,7 @@ namespace SolveTec
             LocalRepository.Instance.Delete<PassiveStat>(passiveStat);
             // Removal from the cache relies on the list's equality check finding this same
             // instance.
-            passiveStatList.Remove(passiveStat);
+            PassiveStatList.Remove(passiveStat);
             if (OnPassiveStatUpdated != null)
             {
                 OnPassiveStatUpdated();
@@ -109,7 +109,7 @@ namespace SolveTec
         public static void RemoveAllPassiveStat()
         {
             LocalRepository.Instance.DeleteAll<PassiveStat>();
-            passiveStatList.Clear();
+            PassiveStatList.Clear();
             passiveStatList = LocalRepository.Instance.GetAll<PassiveStat>().ToList();
             if (OnPassiveStatUpdated != null)
             {

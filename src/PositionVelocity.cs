@@ -13,6 +13,12 @@ namespace SolveTec
 		private float time;
 		public float velocityUpdate = 5;
 
+		void Start ()
+		{
+			// The first window measures from where the origin starts, not from world zero.
+			lastPosition = origin.position;
+		}
+
 		// Update is called once per frame
 		void Update ()
 		{

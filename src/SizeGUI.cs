@@ -64,6 +64,12 @@ namespace SolveTec
             float fill;
             float toCount;
 
+            // Past the last cap there is no next band, so the icon shows full.
+            if (player.GetSizeLevel() >= player.levelCaps.Length)
+            {
+                return 1;
+            }
+
             if (player.GetSizeLevel() == 0)
             {
                 toCount = (float)player.GetScore();

@@ -10,7 +10,9 @@ namespace SolveTec {
         private void Start() {
             icon.sprite = ability.sprite;
 
-            Singleton<GameSettings>.Instance.HasAbility(ability.skillName);
+            // An owned skill is not offered again.
+            if (Singleton<GameSettings>.Instance.HasAbility(ability.skillName))
+                Destroy(gameObject);
         }
 
         public void ObtainSkill() {

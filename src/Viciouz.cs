@@ -138,7 +138,7 @@ namespace SolveTec
 
 				animator.SetTrigger("EndEncounter");
 				bossIntro.UpdateLife(0, 5);
-				StartCoroutine(bossIntro.ScaleAway());
+				bossIntro.StartCoroutine(bossIntro.ScaleAway());
 				// Stops SleepRoutine and CheckRangeRoutine so they cannot wake the boss or move it
 				// after the end; ScaleAway is started on bossIntro, not here, so it survives.
 				StopAllCoroutines();

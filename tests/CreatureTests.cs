@@ -40,14 +40,17 @@ public class CreatureTests : EngineTest
     }
 
     // Parks at its spawn point when idle and unseen for over 0.8 s.
-    static CreatureAI RestingFish()
+    static CreatureAI RestingFish(bool spriteMesh = true)
     {
         var ai = Fish(seek: false, flee: false, speed: 50);
         ai.deActivateCreature = true;
         ai.deActivationTime = 0.8f;
         ai.cSkinnedMeshRenderer = ai.gameObject.AddComponent<SkinnedMeshRenderer>();
-        ai.cSpriteMeshInstace = ai.gameObject.AddComponent<Anima2D.SpriteMeshInstance>();
-        ai.cSpriteMeshInstace.spriteMesh = ScriptableObject.CreateInstance<Anima2D.SpriteMesh>();
+        if (spriteMesh)
+        {
+            ai.cSpriteMeshInstace = ai.gameObject.AddComponent<Anima2D.SpriteMeshInstance>();
+            ai.cSpriteMeshInstace.spriteMesh = ScriptableObject.CreateInstance<Anima2D.SpriteMesh>();
+        }
         return On(ai);
     }
 
@@ -247,6 +250,17 @@ public class CreatureTests : EngineTest
     }
 
     [Fact]
+    public void UnseenIdleFishWithoutASpawnPointStaysOut()
+    {
+        Cam(100, 100);
+        var ai = RestingFish(spriteMesh: false);
+        Run(1.1f);
+        Assert.Null(ai.spawnPoint);
+        Assert.True(ai.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void ChasingFishDoesNotRest()
     {
         Cam(100, 100);
@@ -336,6 +350,17 @@ public class CreatureTests : EngineTest
         Assert.Equal(4, s.pools[0].pooledObjects.Count);
         Assert.True(last.activeSelf);
         Assert.Equal(new Vector3(7, 1), last.transform.position);
+    }
+
+    [Fact]
+    public void SpawnerWithNoSpawnPointEndsInsteadOfSpinning()
+    {
+        var s = Spawner(0, false);
+        s.spawnTransforms.Clear();
+        Run(0.02f);
+        var start = System.Threading.Tasks.Task.Run(s.StartSpawning);
+        Assert.True(start.Wait(5000));
+        Assert.Empty(s.pools[0].pooledObjects);
     }
 
     [Fact]

@@ -23,7 +23,6 @@ namespace SolveTec.Tests
             // Each test starts unpaid and from an empty save: no settings, no saved rows.
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
-            _ = PlayerStats.PassiveStatList;
             PlayerStats.RemoveAllPassiveStat();
             LocalRepository.Instance.DeleteAll<LevelProgress>();
             LocalRepository.Instance.DeleteAll<AchievementProgress>();

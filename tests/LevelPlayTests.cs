@@ -319,6 +319,15 @@ namespace SolveTec.Tests
             Assert.Equal(175, player.GetScore());
             Assert.Equal(0.5f, sizeIcon.fillAmount, 3);
             Assert.Equal("1", sizeText.text);
+
+            for (int i = 0; i < 3; i++)
+            {
+                player.AddScore(1000); // past the last cap (1000), then once more
+            }
+            Run(0.5f);
+            Assert.Equal(3, player.GetSizeLevel());
+            Assert.Equal("3", sizeText.text);
+            Assert.Equal(1f, sizeIcon.fillAmount, 3);
             Assert.Empty(Host.Exceptions);
         }
 

@@ -109,19 +109,22 @@ namespace SolveTec.Tests
             Assert.Equal(expected, player.playerLife.Life);
         }
 
-        [Fact]
-        public void Speedup_ModifierTakesItselfOffAfterItsDuration()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)] // a trail pool with no free object shows no trail
+        public void Speedup_ModifierTakesItselfOffAfterItsDuration(bool trailFree)
         {
             Load(() =>
             {
                 Speedup s = Trigger<Speedup>(10);
                 s.value = 20;
                 s.duration = 1;
+                s.trailEffect.GetPool().canGrow = trailFree;
             });
             SwimTo(10);
             Assert.Equal(80f, player.movementSpeed.GetValue());
             Assert.NotNull(player.GetComponent<Modifier>());
-            Assert.Contains(Live<EffectTrail>(), t => t.transform.parent == player.transform);
+            Assert.Equal(trailFree, Live<EffectTrail>().Any(t => t.transform.parent == player.transform));
 
             Run(1.2f);
             Assert.Equal(60f, player.movementSpeed.GetValue());

@@ -200,6 +200,10 @@ namespace SolveTec.Tests
             row.AddButtonClick();
             Assert.Equal("Dash2", row.nameText.text);
             Assert.Equal(Color.white, row.icon1.color);
+            Assert.Equal("Dash", Settings.SecondaryAbility);
+
+            Host.Reset(); // a restart reads the saved ability back
+            Assert.Equal("Dash", Settings.SecondaryAbility);
         }
 
         [Theory]
@@ -543,6 +547,13 @@ namespace SolveTec.Tests
             var note = UIManager.notifications.Single();
             Assert.Equal(("SkillNotification", "Dash", "Skill unlocked!"), (note.notificationName, note.title, note.message));
             Assert.Same(orb.ability.sprite, note.icon);
+
+            var owned = Off("owned orb").AddComponent<SkillOrb>();
+            owned.ability = orb.ability;
+            owned.icon = owned.gameObject.AddComponent<SpriteRenderer>();
+            owned.gameObject.SetActive(true);
+            Run(1 / 60f);
+            Assert.True(owned == null); // an owned skill is not offered again
         }
     }
 }
