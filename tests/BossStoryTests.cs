@@ -10,7 +10,7 @@ using static SolveTec.Scenes;
 
 namespace SolveTec.Tests;
 
-/// <summary>Issue 7: the two bosses (Duartz, Viciouz) and the story pieces.</summary>
+/// <summary>The two bosses (Duartz, Viciouz) and the story pieces.</summary>
 public class BossStoryTests : EngineTest
 {
     readonly List<GameObject> roots = new List<GameObject>();

@@ -10,7 +10,7 @@ using static SolveTec.Scenes;
 
 namespace SolveTec.Tests
 {
-    /// <summary>Issue 5, jobs 1-6: start a level, swim, pause, eat, grow, be hurt and die.</summary>
+    /// <summary>Start a level, swim, pause, eat, grow, be hurt and die.</summary>
     public class LevelPlayTests : EngineTest
     {
         readonly AudioClip music = AudioClip.Create("music", 44100, 1, 44100, false);
@@ -118,7 +118,7 @@ namespace SolveTec.Tests
             return a;
         }
 
-        // ---- job 1: start a level ----
+        // ---- start a level ----
 
         [Theory]
         [InlineData(true)]
@@ -149,7 +149,7 @@ namespace SolveTec.Tests
             Assert.Empty(Host.Exceptions);
         }
 
-        // ---- job 2: swim ----
+        // ---- swim ----
 
         [Fact]
         public void Swim_JoystickTurnsAndPushesFishOnCooldown_UpsideDownMirrorsY()
@@ -178,7 +178,7 @@ namespace SolveTec.Tests
             Assert.Empty(Host.Exceptions);
         }
 
-        // ---- job 3: pause and resume ----
+        // ---- pause and resume ----
 
         [Fact]
         public void Escape_PausesAndResumes_HoldingTogglesOnce()
@@ -214,7 +214,7 @@ namespace SolveTec.Tests
             Assert.Equal(0f, Time.timeScale);
         }
 
-        // ---- job 4: eat ----
+        // ---- eat ----
 
         [Fact]
         public void Eat_BiteKillsCreature_ScoresAndShowsLabelDeathEffectAndScoreGUI()
@@ -296,7 +296,7 @@ namespace SolveTec.Tests
             Assert.Equal(69, player.GetScore());
         }
 
-        // ---- job 5: grow ----
+        // ---- grow ----
 
         [Fact]
         public void Grow_PassingACapScalesFishRaisesLevelAddsLife_SizeGUIShowsLevelAndFill()
@@ -340,7 +340,7 @@ namespace SolveTec.Tests
             Assert.Equal(new Vector3(1.25f, -1.25f, -1), player.transform.localScale);
         }
 
-        // ---- job 6: be hurt and die ----
+        // ---- be hurt and die ----
 
         [Fact]
         public void Hurt_CreatureAttackTakesLifeAndHearts_AtZeroGameOverPanelShows()

@@ -12,7 +12,7 @@ using static SolveTec.Scenes;
 
 namespace SolveTec.Tests
 {
-    /// <summary>Issue 5, jobs 7-12 (time-out to achievements).</summary>
+    /// <summary>From the time-out to the achievements.</summary>
     public class LevelProgressTests : EngineTest
     {
         const string Key = "Test Reef";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SolveTec.Tests
 {
-    // Issue 8: upgrades, settings, level map, ads and rewards, skill orbs.
+    // Upgrades, settings, level map, ads and rewards, skill orbs.
     public class MenuTests : EngineTest
     {
         public MenuTests()
