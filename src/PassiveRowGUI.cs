@@ -230,7 +230,7 @@ namespace SolveTec
                     break;
                 case "Speed":
                     text = string.Format("{0}: {1:P2}\nTime: +{2}", statType,
-                        ((float)(count * player.speedMultiplier) / player.movementSpeed.GetBaseValue()),
+                        (count * player.speedMultiplier / player.movementSpeed.GetBaseValue()),
                         count * player.timeMultiplier);
                     break;
                 case "Size":

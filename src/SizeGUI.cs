@@ -72,14 +72,14 @@ namespace SolveTec
 
             if (player.GetSizeLevel() == 0)
             {
-                toCount = (float)player.GetScore();
+                toCount = player.GetScore();
                 // Level 0 starts from zero, so its band is the first cap itself.
                 fill = player.levelCaps[player.GetSizeLevel()];
 
             }
             else
             {
-                toCount = (float)player.GetScore() - (float)player.levelCaps[player.GetSizeLevel() - 1];
+                toCount = player.GetScore() - player.levelCaps[player.GetSizeLevel() - 1];
                 fill = player.levelCaps[player.GetSizeLevel()] - player.levelCaps[player.GetSizeLevel() - 1];
             }
 
